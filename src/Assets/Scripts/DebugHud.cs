@@ -270,7 +270,7 @@ public class DebugHud : UIGroup
 
     public static void ToggleFog()
     {
-        RenderSettings.fog = !RenderSettings.fog;
+        UnityEngine.RenderSettings.fog = !UnityEngine.RenderSettings.fog;
     }
 
     public static void ToggleOcclusionCulling()

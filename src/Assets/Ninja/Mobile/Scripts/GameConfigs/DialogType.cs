@@ -1,0 +1,7 @@
+public enum DialogType
+{
+    Auto,
+    Manual,
+    NoBackGround,
+    NoBgWithButton,
+}

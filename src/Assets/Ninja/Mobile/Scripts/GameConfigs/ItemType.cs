@@ -1,0 +1,6 @@
+public enum ItemType
+{
+    Low,
+    Medium,
+    High,
+}

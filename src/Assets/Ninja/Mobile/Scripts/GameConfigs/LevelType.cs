@@ -1,0 +1,6 @@
+public enum LevelType
+{
+    Normal,
+    Bonus,
+    Endless,
+}

@@ -1,0 +1,8 @@
+public enum CollectionTabPanelState
+{
+    Package,
+    Helicopter,
+    Human,
+    Gadget,
+    Gift,
+}

@@ -1,0 +1,21 @@
+public enum BehaviourState
+{
+    None,
+    Idle,
+    Dead,
+    Dazed,
+    Feeding,
+    CaughtByAnimal,
+    CaughtByAnimalAndSwinging,
+    FlyingFromImpact,
+    Deactivated,
+    HangingOntoSwinger,
+    Airborne,
+    Attacking,
+    CapturingPrey,
+    DealingWithCapturedPrey,
+    Falling,
+    GettingBackUp,
+    Hopping,
+    Sliding,
+}

@@ -1,0 +1,5 @@
+public enum BundleContentType
+{
+    Coin,
+    Gadgets,
+}

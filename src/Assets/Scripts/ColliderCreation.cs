@@ -1,0 +1,8 @@
+public enum ColliderCreation
+{
+    None,
+    Build2D,
+    Build3DFaceAndSides,
+    Build3DFaceOnly,
+    Build3DSidesOnly,
+}

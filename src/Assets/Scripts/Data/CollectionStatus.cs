@@ -1,0 +1,6 @@
+// Saved by BinaryFormatter in GameDataSaveable; keep the type name and values.
+public enum CollectionStatus
+{
+    NotPicked,
+    Picked,
+}

@@ -1,0 +1,8 @@
+public enum DebugMode
+{
+    None,
+    Grapple,
+    Player,
+    Camera,
+    Animals,
+}

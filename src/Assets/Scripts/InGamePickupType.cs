@@ -1,0 +1,5 @@
+public enum InGamePickupType
+{
+    None,
+    Member, Collection,
+}

@@ -1,0 +1,6 @@
+public enum PickupState
+{
+    Hidden,
+    Collected,
+    Disabled,
+}

@@ -1,0 +1,8 @@
+public enum EnviroType
+{
+    First,
+    Warm,
+    Cool,
+    Sand,
+    Lava,
+}

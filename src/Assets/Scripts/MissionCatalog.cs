@@ -1,0 +1,7 @@
+public enum MissionCatalog
+{
+    Accumulative,
+    Operation,
+    SingleLevel,
+    Time,
+}

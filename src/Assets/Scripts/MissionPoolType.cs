@@ -1,0 +1,7 @@
+public enum MissionPoolType
+{
+    Normal,
+    Common,
+    Element,
+    Special,
+}

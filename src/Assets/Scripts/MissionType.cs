@@ -1,0 +1,6 @@
+public enum MissionType
+{
+    Story,
+    Challenge,
+    Tutorial,
+}

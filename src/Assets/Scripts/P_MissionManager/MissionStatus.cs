@@ -1,0 +1,7 @@
+public enum MissionStatus
+{
+    Running,
+    Completed,
+    Failed,
+    Balanced,
+}

@@ -1,0 +1,8 @@
+public enum RewardType
+{
+    Pick_Common,
+    Pick_VIP,
+    Pick_ItemLowValue,
+    Pick_ItemMediumValue,
+    Pick_ItemHighValue,
+}

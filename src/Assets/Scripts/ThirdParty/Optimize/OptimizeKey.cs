@@ -1,0 +1,11 @@
+// Names are PlayerPrefs keys; keep the spelling.
+public enum OptimizeKey
+{
+    OptimizeCheck,
+    DisablePostProcessing,
+    DisableShadow,
+    LowFPS,
+    LowResolution,
+    Downscale,
+    EndlessCatchSize,
+}

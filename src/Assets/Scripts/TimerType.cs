@@ -1,0 +1,12 @@
+public enum TimerType
+{
+    DailyBonus,
+    DoubleCoin,
+    GadgetByAD,
+    GadgetPush,
+    Interstitial,
+    MissionRefill,
+    MissionReload,
+    MissionReplace,
+    Resurrect,
+}

@@ -1,0 +1,9 @@
+public enum GadgetType
+{
+    Unknown,
+    Radar,
+    ThrusterPack,
+    HazardRepulsorUnit,
+    InflatingZorbBall,
+    ExtraGripHook,
+}

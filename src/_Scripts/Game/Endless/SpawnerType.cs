@@ -1,0 +1,8 @@
+public enum SpawnerType
+{
+    Goat,
+    Cat,
+    Dynamite,
+    Waterfall,
+    Pickup,
+}

@@ -1,0 +1,7 @@
+public enum AnalyticeVideoType
+{
+    DoubleCoins,
+    GadgetFree,
+    Resurrected,
+    SignIn,
+}

@@ -1,0 +1,20 @@
+public enum CauseOfDeath
+{
+    HitSurfaceHard,
+    HitSurfaceHardWhenDazed,
+    DeathZone,
+    Crushed,
+    HitHardByObject,
+    Avalanche,
+    Exploded,
+    SelfExploded,
+    PouncedOnByCat,
+    KilledByCatHangingOn,
+    OutOfLevelBounds,
+    ExceededMaxTemperature,
+    ChallengeFailed,
+    SOS,
+    FallCliff,
+    TimeOut,
+    ExittedLevel,
+}

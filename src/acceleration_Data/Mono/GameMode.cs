@@ -1,0 +1,7 @@
+public enum GameMode
+{
+    Undefined,
+    Normal,
+    Endless,
+    Limit,
+}

@@ -1,0 +1,10 @@
+public enum GameState
+{
+    LevelWaitBeforeStartSequence,
+    LevelStartSequence,
+    ReadyToStart,
+    Normal,
+    DeathSequence,
+    SuckToEndMarkerSequence,
+    LevelEndSequence,
+}

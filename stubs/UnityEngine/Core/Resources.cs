@@ -1,0 +1,110 @@
+// Stand-in for UnityEngine.Resources (Unity engine asset loading). It reads the data files that ship with the
+// game under Assets/Resources, copied beside the program:
+//   <path>.prefab.json  a prefab: {"name", "active", "tag", "layer", "components": [{"type", "fields"}], "children": [...]}
+//   <path>.asset.json   a ScriptableObject: {"type", "fields"}
+//   <path>.txt / .json / .bytes  a TextAsset
+// A ScriptableObject held in a field is written inline as an object, or as a string naming another asset.
+// Art, sounds and other assets that the game does not ship as data are missing: Load gives null, as Unity does.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
+
+        static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            Object asset = LoadAsset(path);
+            if (asset == null) return null;
+            if (systemTypeInstance.IsInstanceOfType(asset)) return asset;
+            if (asset is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
+            return null;
+        }
+        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            var rq = new ResourceRequest();
+            rq.Begin(() => rq.m_Asset = Load(path, type));
+            return rq;
+        }
+        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var op = new AsyncOperation();
+            op.Begin(null);
+            return op;
+        }
+
+        static Object LoadAsset(string path)
+        {
+            if (string.IsNullOrEmpty(path)) return null;
+            if (s_Cache.TryGetValue(path, out Object cached) && cached) return cached;
+            string basePath = Path.Combine(Root, path.Replace('/', Path.DirectorySeparatorChar));
+            Object asset = null;
+            if (File.Exists(basePath + ".prefab.json")) asset = BuildPrefab(JObject.Parse(File.ReadAllText(basePath + ".prefab.json")), null);
+            else if (File.Exists(basePath + ".asset.json")) asset = BuildAsset(JObject.Parse(File.ReadAllText(basePath + ".asset.json")));
+            else
+            {
+                foreach (string ext in new[] { ".txt", ".json", ".bytes", ".csv", ".xml" })
+                    if (File.Exists(basePath + ext)) { asset = new TextAsset(File.ReadAllBytes(basePath + ext)); break; }
+            }
+            if (asset != null)
+            {
+                if (string.IsNullOrEmpty(asset.name)) asset.name = Path.GetFileName(path);
+                s_Cache[path] = asset;
+            }
+            return asset;
+        }
+
+        internal static Type FindType(string name)
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type t = asm.GetType(name, false);
+                if (t != null) return t;
+            }
+            throw new TypeLoadException("Resources: no type named " + name);
+        }
+
+        static ScriptableObject BuildAsset(JObject data)
+        {
+            var so = ScriptableObject.CreateInstance(FindType((string)data["type"]));
+            so.name = (string)data["name"] ?? "";
+            if (data["fields"] is JObject fields)
+                JsonSerializer.Create(JsonUtility.Settings(true)).Populate(fields.CreateReader(), so);
+            return so;
+        }
+
+        static GameObject BuildPrefab(JObject data, Transform parent)
+        {
+            var go = new GameObject((string)data["name"] ?? "Prefab", true);
+            go.MoveToScene(SceneManager.PrefabScene);
+            go.SetActiveSilently((bool?)data["active"] ?? true);
+            if (data["tag"] != null) go.tag = (string)data["tag"];
+            if (data["layer"] != null) go.layer = (int)data["layer"];
+            if (parent != null) go.transform.SetParent(parent, false, false);
+            var serializer = JsonSerializer.Create(JsonUtility.Settings(true));
+            foreach (JObject c in (data["components"] as JArray ?? new JArray()).Cast<JObject>())
+            {
+                var comp = (Component)Activator.CreateInstance(FindType((string)c["type"]), true);
+                go.AttachComponent(comp);
+                if (c["fields"] is JObject fields) serializer.Populate(fields.CreateReader(), comp);
+            }
+            foreach (JObject child in (data["children"] as JArray ?? new JArray()).Cast<JObject>()) BuildPrefab(child, go.transform);
+            return go;
+        }
+    }
+}

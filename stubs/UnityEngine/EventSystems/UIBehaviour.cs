@@ -1,0 +1,25 @@
+// Stand-in for UnityEngine.EventSystems.UIBehaviour (Unity UI): the MonoBehaviour base of UI components, with
+// Unity's protected virtual messages so that subclasses can override them.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected UIBehaviour() { }
+
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+        public bool IsDestroyed() { return this == null; }
+
+        protected virtual void OnRectTransformDimensionsChange() { }
+        protected virtual void OnBeforeTransformParentChanged() { }
+        protected virtual void OnTransformParentChanged() { }
+        protected virtual void OnDidApplyAnimationProperties() { }
+        protected virtual void OnCanvasGroupChanged() { }
+        protected virtual void OnCanvasHierarchyChanged() { }
+    }
+}

@@ -1,0 +1,53 @@
+// Stand-in for UnityEngine.Assertions.Assert (Unity engine assertions): a failed check throws AssertionException,
+// as Unity does.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Assertions
+{
+    public class AssertionException : Exception
+    {
+        readonly string m_UserMessage;
+
+        public AssertionException(string message, string userMessage) : base(message) { m_UserMessage = userMessage; }
+
+        public override string Message
+        {
+            get { return m_UserMessage == null ? base.Message : base.Message + "\n" + m_UserMessage; }
+        }
+    }
+
+    public static class Assert
+    {
+        static void Fail(string message, string userMessage) { throw new AssertionException(message, userMessage); }
+
+        public static void IsTrue(bool condition) { IsTrue(condition, null); }
+        public static void IsTrue(bool condition, string message) { if (!condition) Fail("Value was False", message); }
+        public static void IsFalse(bool condition) { IsFalse(condition, null); }
+        public static void IsFalse(bool condition, string message) { if (condition) Fail("Value was True", message); }
+
+        public static void IsNull(object value) { IsNull(value, null); }
+        public static void IsNull(object value, string message) { if (!IsNullLike(value)) Fail("Value was not Null", message); }
+        public static void IsNotNull(object value) { IsNotNull(value, null); }
+        public static void IsNotNull(object value, string message) { if (IsNullLike(value)) Fail("Value was Null", message); }
+
+        public static void AreEqual<T>(T expected, T actual) { AreEqual(expected, actual, null); }
+        public static void AreEqual<T>(T expected, T actual, string message)
+        {
+            if (!Same(expected, actual)) Fail("Values are not equal.\nExpected: " + expected + " == " + actual, message);
+        }
+        public static void AreNotEqual<T>(T expected, T actual) { AreNotEqual(expected, actual, null); }
+        public static void AreNotEqual<T>(T expected, T actual, string message)
+        {
+            if (Same(expected, actual)) Fail("Values are equal.\nExpected: " + expected + " != " + actual, message);
+        }
+
+        // A destroyed engine object counts as null, as everywhere in Unity.
+        static bool IsNullLike(object value) { return value is Object o ? o == null : value == null; }
+        static bool Same<T>(T a, T b)
+        {
+            if (a is Object || b is Object) return (a as Object) == (b as Object);
+            return EqualityComparer<T>.Default.Equals(a, b);
+        }
+    }
+}

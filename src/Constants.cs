@@ -96,4 +96,5 @@ public static class Constants	//static so it cannot be attached to a GameObject
 	public const string m_ProductID_CoinsPackage2 = "com.vallanix.hangline.coinspackage2";
 	public const string m_ProductID_CoinsPackage3 = "com.vallanix.hangline.coinspackage3";
 	public const string m_ProductID_CoinsPackage4 = "com.vallanix.hangline.coinspackage4";
+	public const string m_InAPP_ProductID_com_valdedor_hangline_packagecombo1 = "com.valdedor.hangline.packagecombo1";
 }

@@ -301,6 +301,8 @@ public class P_EconomyManager : MonoBehaviour {
         }
     }
 
+    public void SendEventCreditsAwarded(long newCreditsValue) { SendEventCreditsAwarded((int)newCreditsValue, false); }
+
     public void SendEventFailedPurchase(int creditsCost)
     {
         if (OnFailedPurchase != null)

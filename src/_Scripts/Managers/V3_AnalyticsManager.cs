@@ -647,6 +647,11 @@ public class P_AnalyticsManager : MonoBehaviour {
 	{
 		SwrveAgent.ButtonClick(key);
 	}
+
+	public static void SubScriptionBuy(string times)
+	{
+		SwrveAgent.NamedEvent("subscription.buy", new Dictionary<string, object> { { "times", times } });
+	}
 	
 	public static void GadgetInfo(GadgetType type)
 	{

@@ -321,6 +321,10 @@ public class LevelManager : MonoBehaviour
 	{
 	}
 
+    string m_UserTime;
+    public string GetUserTime() { return m_UserTime; }
+    public void SetUserTime(string time) { m_UserTime = time; }
+
     public float GetTimeBeenPlayingLevel()
 	{
 		return m_GameTimer.GetTime();

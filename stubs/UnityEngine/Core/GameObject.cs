@@ -108,6 +108,7 @@ namespace UnityEngine
         {
             if (type == typeof(Transform) || type == typeof(RectTransform)) return transform;
             var c = (Component)Activator.CreateInstance(type, true);
+            Serialization.FillDefaults(c);
             AttachComponent(c);
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })

@@ -100,6 +100,7 @@ namespace UnityEngine
             foreach (JObject c in (data["components"] as JArray ?? new JArray()).Cast<JObject>())
             {
                 var comp = (Component)Activator.CreateInstance(FindType((string)c["type"]), true);
+                Serialization.FillDefaults(comp);
                 go.AttachComponent(comp);
                 if (c["fields"] is JObject fields) serializer.Populate(fields.CreateReader(), comp);
             }

@@ -11,6 +11,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            Serialization.FillDefaults(so);
             Messages.CallOnObject(so, "Awake");
             Messages.CallOnObject(so, "OnEnable");
             return so;

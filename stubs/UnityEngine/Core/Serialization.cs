@@ -46,6 +46,22 @@ namespace UnityEngine
             }
         }
 
+        // As Unity's serializer leaves them on a new script: strings empty, arrays and lists empty, serializable
+        // classes constructed, never null.
+        internal static void FillDefaults(object target)
+        {
+            if (target.GetType().Assembly == s_Engine) return;
+            foreach (FieldInfo f in Fields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
+                if (t == typeof(string)) f.SetValue(target, "");
+                else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (!t.IsAbstract && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    f.SetValue(target, Activator.CreateInstance(t, true));
+            }
+        }
+
         internal static bool IsSerializableType(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string)) return true;

@@ -105,4 +105,8 @@ public class GlobalEvents {
 	#region Retry
 	public static Action OnRetryLevelInTutorial = delegate() { };
 	#endregion Retry
+
+	public static Action OnBuySubsriptionSuccessBack = delegate() { };
+	public static Action<NextPanelType> OnShowNext = delegate(NextPanelType type) { };
+	public static Action OnGetGadgetComplete = delegate() { };
 }

@@ -280,6 +280,15 @@ public class Global : MonoBehaviour
         }
     }
 
+    // The subscription, as the store reports it: only a paid answer sets it (UISubscription).
+    public static bool IsSubscribed { get; set; }
+    public static bool IsProbation { get; set; }
+    public static string SubscriptionID { get { return "com.valdedor.hangline.subscription"; } }
+    public static int SubscriptionCurrentDay { get; private set; }
+    public static int SubscriptionLeftTime { get; private set; }
+    public static void SetSubscriptionAward(int day) { SubscriptionCurrentDay = day; SubscriptionLeftTime = 7 - day; }
+    public static void SetSubscriptionAwardProbation(int day) { SetSubscriptionAward(day); }
+
     public static long GetLocalTimeStamp()
     {
         TimeSpan ts = DateTime.UtcNow.ToUniversalTime() - new DateTime(1970, 1, 1, 0, 0, 0, 0);

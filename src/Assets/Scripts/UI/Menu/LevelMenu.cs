@@ -487,6 +487,8 @@ public class LevelMenu : MonoBehaviour
 		}
 	}
 
+	public void ShowPanel() { SubMenuDeActivated(); }
+
 	#endregion
 
 	#region CLOUD CUTSCENES

@@ -74,7 +74,7 @@ public class DailyLandingGadgetDetail : MonoBehaviour
             case "900005": level = "100302"; break;
         }
 
-        HELevelConfig lvConfig = Global.Config.levelConfig.GetLevelById(level);
+        LevelConfigItem lvConfig = Global.Config.levelConfig.GetLevelById(level);
 
         string lvName = Global.Translate(lvConfig.descKey);
 

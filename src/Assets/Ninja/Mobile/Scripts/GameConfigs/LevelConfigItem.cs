@@ -20,6 +20,7 @@ public class LevelConfigItem
     public bool isEvent;
     public string scenePath;
     public string[] tipids;
+    public int timeLimit;
 
 
     public List<LevelElementType> hasUnlockedElements;

@@ -38,6 +38,9 @@ public class UITopDisplay : UIGroup
 		GlobalEvents.OnMenuClose();
 	}
 
+	public void CloseTop() { SetActiveState(false); }
+	public void ShowTop() { SetActiveState(true); }
+
 	//--------
 
 	public void ButtonSettings()

@@ -1,0 +1,84 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// A small counter on the level HUD. Bound to a challenge mission it shows the mission's progress: its description
+// with the progress (the top-left counters, refreshed each time they are shown) or its value alone (the time or
+// the metres beside the player, refreshed on every update of the mission). Bound to no mission it shows what it is
+// given, such as the "+1" that pops up where a mission counted.
+public class UIMissionCounter : UIGroup {
+  [SerializeField]
+  Text m_Text;
+  [SerializeField]
+  Image m_Icon;
+
+  public string m_missionId;
+
+  bool m_realtime;
+  bool m_showDescription;
+
+  public UserMissionItem MissionItem { get; private set; }
+
+  public string Text {
+    set { TextComponent.text = value; }
+  }
+
+  // realtime: follow every update of the mission; showDescription: the description with the progress, or the
+  // progress value alone.
+  public void Bind(UserMissionItem item, bool realtime, bool showDescription) {
+    MissionItem = item;
+    m_missionId = item != null ? item.id : null;
+    m_realtime = realtime;
+    m_showDescription = showDescription;
+    Refresh();
+  }
+
+  public void SetIcon(Sprite sprite) {
+    if (m_Icon == null) {
+      GameObject icon = new GameObject("Icon");
+      icon.transform.SetParent(transform, false);
+      m_Icon = icon.AddComponent<Image>();
+    }
+    m_Icon.sprite = sprite;
+  }
+
+  protected override void Awake() {
+    base.Awake();
+    GlobalEvents.OnMissionUpdate += OnMissionUpdate;
+  }
+
+  protected override void OnEnable() {
+    base.OnEnable();
+    Refresh();
+  }
+
+  void OnDestroy() {
+    GlobalEvents.OnMissionUpdate -= OnMissionUpdate;
+  }
+
+  void OnMissionUpdate(string missionId, float value) {
+    if (m_realtime && missionId == m_missionId) {
+      Refresh();
+    }
+  }
+
+  void Refresh() {
+    if (MissionItem == null) {
+      return;
+    }
+    Text = m_showDescription ? MissionItem.GetFormatedDesc() : MissionItem.GetFormatedValue();
+  }
+
+  Text TextComponent {
+    get {
+      if (m_Text == null) {
+        m_Text = GetComponentInChildren<Text>(true);
+        if (m_Text == null) {
+          GameObject text = new GameObject("Text");
+          text.transform.SetParent(transform, false);
+          m_Text = text.AddComponent<Text>();
+        }
+      }
+      return m_Text;
+    }
+  }
+}

@@ -1,0 +1,117 @@
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.UI;
+
+// Buys more of a gadget (param: the player's UserGadget), opened from the gadget choice screen when a gadget has
+// run out or its add button is pressed. It offers the gadget's shop bundle at the store's price; the store
+// delivers the gadgets once it is paid, and the screen closes.
+public class UIGadgetPurchasseScreen : UIGroupSubMenu
+{
+    [SerializeField] private Image m_ImageIcon;
+    [SerializeField] private Localize m_TextName;
+    [SerializeField] private Text m_TextCount;
+    [SerializeField] private Text m_TextPrice;
+
+    private UserGadget m_gadget;
+    private ShopBundleConfigItem m_bundle;
+    private ShopBundleContentItem m_content;
+
+    protected override void InitSubMenu(object param)
+    {
+        m_gadget = (UserGadget)param;
+        FindGadgetBundle(m_gadget.m_config.id);
+
+        ImageIcon.sprite = m_gadget.Icon;
+        TextName.SetTerm(m_gadget.m_config.nameKey);
+        TextCount.text = string.Format("+{0}", m_content.count);
+        TextPrice.text = P_PurchaseManager.instance.GetLocalisedPriceString(m_bundle.product_id);
+    }
+
+    public void ButtonBuy()
+    {
+        P_PurchaseManager.instance.BuyProductID(m_bundle.product_id, PurchaseCallBack);
+    }
+
+    private void PurchaseCallBack(bool paid)
+    {
+        if (paid)
+        {
+            ButtonClose();
+        }
+    }
+
+    // The gadget bundle of the shop that holds this gadget.
+    private void FindGadgetBundle(string gadgetId)
+    {
+        m_bundle = null;
+        m_content = null;
+
+        foreach (ShopBundleConfigItem bundle in Global.ShopBundleConfig.GetGadgetBundle())
+        {
+            foreach (ShopBundleContentItem content in bundle.contents)
+            {
+                if (content.type == BundleContentType.Gadgets && content.id == gadgetId)
+                {
+                    m_bundle = bundle;
+                    m_content = content;
+                    return;
+                }
+            }
+        }
+    }
+
+    private Image ImageIcon
+    {
+        get
+        {
+            if (m_ImageIcon == null)
+            {
+                m_ImageIcon = CreateChild<Image>("Image_Icon");
+            }
+            return m_ImageIcon;
+        }
+    }
+
+    private Localize TextName
+    {
+        get
+        {
+            if (m_TextName == null)
+            {
+                m_TextName = CreateChild<Text>("Text_Name").gameObject.AddComponent<Localize>();
+            }
+            return m_TextName;
+        }
+    }
+
+    private Text TextCount
+    {
+        get
+        {
+            if (m_TextCount == null)
+            {
+                m_TextCount = CreateChild<Text>("Text_Count");
+            }
+            return m_TextCount;
+        }
+    }
+
+    private Text TextPrice
+    {
+        get
+        {
+            if (m_TextPrice == null)
+            {
+                m_TextPrice = CreateChild<Text>("Text_Price");
+            }
+            return m_TextPrice;
+        }
+    }
+
+    private T CreateChild<T>(string childName) where T : Component
+    {
+        GameObject child = new GameObject(childName);
+        child.transform.SetParent(transform, false);
+        return child.AddComponent<T>();
+    }
+}

@@ -4,6 +4,8 @@
 //   <path>.asset.json   a ScriptableObject: {"type", "fields"}
 //   <path>.txt / .json / .bytes  a TextAsset
 // A ScriptableObject held in a field is written inline as an object, or as a string naming another asset.
+// A field that holds a GameObject or a Component (or an array or list of them) is written as a path inside the
+// prefab ("" is its root, "Hook/Open" a child), or as "Resources:<path>" for another asset.
 // Art, sounds and other assets that the game does not ship as data are missing: Load gives null, as Unity does.
 using System;
 using System.Collections.Generic;
@@ -29,6 +31,7 @@ namespace UnityEngine
             if (asset == null) return null;
             if (systemTypeInstance.IsInstanceOfType(asset)) return asset;
             if (asset is GameObject go && typeof(Component).IsAssignableFrom(systemTypeInstance)) return go.GetComponent(systemTypeInstance);
+            if (asset is GameObject && typeof(GameObject) == systemTypeInstance) return asset;
             return null;
         }
         public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
@@ -54,7 +57,7 @@ namespace UnityEngine
             if (s_Cache.TryGetValue(path, out Object cached) && cached) return cached;
             string basePath = Path.Combine(Root, path.Replace('/', Path.DirectorySeparatorChar));
             Object asset = null;
-            if (File.Exists(basePath + ".prefab.json")) asset = BuildPrefab(JObject.Parse(File.ReadAllText(basePath + ".prefab.json")), null);
+            if (File.Exists(basePath + ".prefab.json")) asset = BuildPrefab(JObject.Parse(File.ReadAllText(basePath + ".prefab.json")));
             else if (File.Exists(basePath + ".asset.json")) asset = BuildAsset(JObject.Parse(File.ReadAllText(basePath + ".asset.json")));
             else
             {
@@ -88,7 +91,17 @@ namespace UnityEngine
             return so;
         }
 
-        static GameObject BuildPrefab(JObject data, Transform parent)
+        sealed class Link { public object Target; public System.Reflection.FieldInfo Field; public JToken Value; }
+
+        static GameObject BuildPrefab(JObject data)
+        {
+            var links = new List<Link>();
+            GameObject root = BuildPrefab(data, null, links);
+            foreach (Link l in links) l.Field.SetValue(l.Target, Resolve(root, l.Value, l.Field.FieldType));
+            return root;
+        }
+
+        static GameObject BuildPrefab(JObject data, Transform parent, List<Link> links)
         {
             var go = new GameObject((string)data["name"] ?? "Prefab", true);
             go.MoveToScene(SceneManager.PrefabScene);
@@ -96,16 +109,65 @@ namespace UnityEngine
             if (data["tag"] != null) go.tag = (string)data["tag"];
             if (data["layer"] != null) go.layer = (int)data["layer"];
             if (parent != null) go.transform.SetParent(parent, false, false);
+            if (data["position"] is JArray p) go.transform.localPosition = new Vector3((float)p[0], (float)p[1], (float)p[2]);
             var serializer = JsonSerializer.Create(JsonUtility.Settings(true));
             foreach (JObject c in (data["components"] as JArray ?? new JArray()).Cast<JObject>())
             {
-                var comp = (Component)Activator.CreateInstance(FindType((string)c["type"]), true);
-                Serialization.FillDefaults(comp);
-                go.AttachComponent(comp);
-                if (c["fields"] is JObject fields) serializer.Populate(fields.CreateReader(), comp);
+                Type type = FindType((string)c["type"]);
+                Component comp = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : (Component)Activator.CreateInstance(type, true);
+                if (comp != go.transform)
+                {
+                    Serialization.FillDefaults(comp);
+                    go.AttachComponent(comp);
+                }
+                if (!(c["fields"] is JObject fields)) continue;
+                foreach (var f in Serialization.Fields(type))
+                {
+                    if (fields[f.Name] == null || !IsReference(f.FieldType)) continue;
+                    links.Add(new Link { Target = comp, Field = f, Value = fields[f.Name] });
+                    fields.Remove(f.Name);
+                }
+                serializer.Populate(fields.CreateReader(), comp);
             }
-            foreach (JObject child in (data["children"] as JArray ?? new JArray()).Cast<JObject>()) BuildPrefab(child, go.transform);
+            foreach (JObject child in (data["children"] as JArray ?? new JArray()).Cast<JObject>()) BuildPrefab(child, go.transform, links);
             return go;
+        }
+
+        static Type ElementType(Type t)
+        {
+            if (t.IsArray) return t.GetElementType();
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return t.GetGenericArguments()[0];
+            return t;
+        }
+        static bool IsReference(Type t)
+        {
+            Type e = ElementType(t);
+            return typeof(GameObject) == e || typeof(Component).IsAssignableFrom(e);
+        }
+
+        static object Resolve(GameObject root, JToken value, Type type)
+        {
+            Type e = ElementType(type);
+            if (e == type) return ResolveOne(root, (string)value, type);
+            var items = ((JArray)value).Select(v => ResolveOne(root, (string)v, e)).ToList();
+            if (type.IsArray)
+            {
+                Array a = Array.CreateInstance(e, items.Count);
+                for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
+                return a;
+            }
+            var list = (System.Collections.IList)Activator.CreateInstance(type);
+            foreach (object o in items) list.Add(o);
+            return list;
+        }
+
+        static object ResolveOne(GameObject root, string path, Type type)
+        {
+            if (path == null) return null;
+            if (path.StartsWith("Resources:")) return Load(path.Substring("Resources:".Length), type);
+            Transform t = path.Length == 0 ? root.transform : root.transform.Find(path);
+            if (t == null) throw new InvalidOperationException("Resources: no object '" + path + "' in prefab " + root.name);
+            return type == typeof(GameObject) ? (object)t.gameObject : t.gameObject.GetComponent(type);
         }
     }
 }

@@ -202,6 +202,7 @@ namespace UnityEngine
         // otherwise it starts at the given time (normalized, or seconds for the fixed-time calls).
         void Enter(string stateName, int hash, int layer, float time, bool fixedTime)
         {
+            if (m_Controller == null) return; // as in Unity: an Animator with no controller plays nothing
             Sync();
             int li = layer < 0 ? 0 : layer;
             var s = new LayerState();

@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// What the start scene "StartScene" holds: the GameManager object and the managers that nothing else creates.
+// P_GameManager boots the rest by itself (UIRoot, Rescue, Global, the save file, LiveOps, tutorials, timers).
+public static class StartScene
+{
+    public const string Name = "StartScene";
+
+    public static void Load()
+    {
+        SceneManager.SetActiveScene(SceneManager.CreateScene(Name));
+        new GameObject("SoundManager").AddComponent<SoundManager>();
+        new GameObject("GameManager").AddComponent<P_GameManager>();
+        new GameObject("P_AnalyticsManager").AddComponent<P_AnalyticsManager>();
+        new GameObject("P_EconomyManager").AddComponent<P_EconomyManager>();
+        new GameObject("P_MissionManager").AddComponent<P_MissionManager>();
+        new GameObject("P_GadgetManager").AddComponent<P_GadgetManager>();
+        new GameObject("P_DialogManager").AddComponent(System.Type.GetType("P_DialogManager, Game"));
+        new GameObject("LeaderboardManager").AddComponent<LeaderboardManager>();
+        new GameObject("P_AdManager").AddComponent<P_AdManager>();
+        new GameObject("P_AmbienceManager").AddComponent<P_AmbienceManager>();
+        new GameObject("P_AchievementManager").AddComponent<P_AchievementManager>();
+    }
+
+    // Steps the player loop until the game data is initialised, at most maxFrames frames.
+    public static bool BootGame(int maxFrames)
+    {
+        Load();
+        for (int frame = 0; frame < maxFrames; frame++)
+        {
+            if (P_GameManager.instance != null && P_GameManager.instance.m_GameDataInitialised) return true;
+            PlayerLoop.Step();
+        }
+        return P_GameManager.instance != null && P_GameManager.instance.m_GameDataInitialised;
+    }
+}

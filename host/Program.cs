@@ -14,8 +14,9 @@ public static class Program
             return 1;
         }
         GameData data = P_GameManager.instance.m_GameData;
+        string save = Application.persistentDataPath + "/SaveData.dat";
         Console.WriteLine("Game data initialised at frame " + Time.frameCount + ": " + data.m_Zones.Count + " zones, "
-            + data.m_NumCredits + " coins, save file " + Application.persistentDataPath + "/SaveData.dat");
+            + data.m_NumCredits + " coins, " + (P_GameManager.instance.m_FreshStart ? "fresh data (no save yet at " + save + ")" : "loaded from " + save));
         while (Time.frameCount < frames) PlayerLoop.Step();
         return 0;
     }

@@ -53,6 +53,7 @@ public class UILevelEndBase : MonoBehaviour
 
 	public void StartTotalBalance()
 	{
+		P_MissionManager.Instance.CheckBalance();
 		CollectRewards();
 		int total = TotalRewards();
 		if (total > 0)

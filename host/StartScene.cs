@@ -11,16 +11,24 @@ public static class StartScene
     {
         SceneManager.SetActiveScene(SceneManager.CreateScene(Name));
         new GameObject("SoundManager").AddComponent<SoundManager>();
-        new GameObject("GameManager").AddComponent<P_GameManager>();
+        Transform gameManager = new GameObject("GameManager").AddComponent<P_GameManager>().transform;
         new GameObject("P_AnalyticsManager").AddComponent<P_AnalyticsManager>();
         new GameObject("P_EconomyManager").AddComponent<P_EconomyManager>();
-        new GameObject("P_MissionManager").AddComponent<P_MissionManager>();
-        new GameObject("P_GadgetManager").AddComponent<P_GadgetManager>();
-        new GameObject("P_DialogManager").AddComponent(System.Type.GetType("P_DialogManager, Game"));
-        new GameObject("LeaderboardManager").AddComponent<LeaderboardManager>();
+        // The managers that don't keep themselves across scenes live under the GameManager, which does.
+        Child(gameManager, "P_MissionManager").AddComponent<P_MissionManager>();
+        Child(gameManager, "P_GadgetManager").AddComponent<P_GadgetManager>();
+        Child(gameManager, "P_DialogManager").AddComponent(System.Type.GetType("P_DialogManager, Game"));
+        Child(gameManager, "LeaderboardManager").AddComponent<LeaderboardManager>();
         new GameObject("P_AdManager").AddComponent<P_AdManager>();
         new GameObject("P_AmbienceManager").AddComponent<P_AmbienceManager>();
         new GameObject("P_AchievementManager").AddComponent<P_AchievementManager>();
+    }
+
+    static GameObject Child(Transform parent, string name)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return go;
     }
 
     // Steps the player loop until the game data is initialised, at most maxFrames frames.

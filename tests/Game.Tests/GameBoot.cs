@@ -55,8 +55,7 @@ public static class GameBoot
         const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         if (s_Initial == null)
         {
-            var types = AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => s_Assemblies.Contains(a.GetName().Name))
+            var types = s_Assemblies.Select(name => Assembly.Load(name))
                 .SelectMany(a => a.GetTypes())
                 .Where(t => !t.ContainsGenericParameters && !t.IsInterface)
                 .ToList();

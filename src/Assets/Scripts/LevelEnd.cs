@@ -82,6 +82,7 @@ public class LevelEnd : SceneObject, ITriggerable
         SoundManager.Instance.UpdateEventParameter(this.m_SoundEventFireworks, paramIntensityLowered);
 
         this.SendEventReachedEndOfLevelScreen();
+        UIRoot.ShowSubMenu<UIGameOver>(UIGameOverState.Complete, false);
         yield return new WaitForSeconds(this.m_FireworksDuration);
         SoundManager.Instance.StopEvent(this.m_SoundEventFireworks, true);
         m_WinParticles.Stop();

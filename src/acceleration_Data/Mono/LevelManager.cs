@@ -568,6 +568,7 @@ public class LevelManager : MonoBehaviour
         {
             ReturnToDefaultTimeScale();
         }
+        UIRoot.ShowSubMenu<FailMenu>(null, false);
 	}
 
 	public void SkipDeathSequence()

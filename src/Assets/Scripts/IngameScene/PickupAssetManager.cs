@@ -217,6 +217,7 @@ public class PickupAssetManager : MonoBehaviour
         }
         m_pickups = new List<InGamePickup>();
         PickupLinear[] m_cachePickupLinears = FindObjectsOfType<PickupLinear>();
+        System.Array.Sort(m_cachePickupLinears, (a, b) => a.GetPickupType().CompareTo(b.GetPickupType())); // list index = the level data's pickup index
         if (m_levelData != null)
         {
             if (m_cachePickupLinears == null || m_cachePickupLinears.Length == 0)

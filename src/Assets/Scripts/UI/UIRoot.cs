@@ -145,6 +145,13 @@ public class UIRoot : MonoBehaviour
 			m_SceneMenu = node.gameObject.AddComponent<UISceneMenu>();
 		}
 		m_SceneMenu.transform.SetAsFirstSibling();
+		if (!startScene)
+		{
+			// A level's menu holds its end screen, hidden, from the start: it counts the pickups of the round.
+			UIGameOver gameOver = m_SceneMenu.CreateInstance<UIGameOver>();
+			m_SceneMenu.AddSubMenuCache(gameOver);
+			gameOver.SetActiveState(false);
+		}
 	}
 
 	void HandleEventSceneLoaded(Scene scene, LoadSceneMode mode)

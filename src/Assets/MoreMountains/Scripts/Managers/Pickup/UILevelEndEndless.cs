@@ -21,10 +21,7 @@ public class UILevelEndEndless : UILevelEndBase
 		int height = EndlessModeManager.instance.m_MaxHeightReachedThisAttempt;
 		int best = LevelManager.CurrentBestClimbMaxHeight;
 		isNewRecord = best > 0 && height > best;
-		if (height > best)
-		{
-			LevelManager.CurrentBestClimbMaxHeight = height;
-		}
+		EndlessModeManager.instance.StoreNewMaxHeightIfBeatBest();
 
 		m_TextHeight.text = height + Global.Translate("Hud_Metres");
 		m_newRecordNode.SetActive(isNewRecord);

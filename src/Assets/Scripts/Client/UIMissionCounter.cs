@@ -51,6 +51,12 @@ public class UIMissionCounter : UIGroup {
     Refresh();
   }
 
+  // MissionHud shows a counter again while it is still up when its mission moves on.
+  public override void SetActiveState(bool switchOn) {
+    base.SetActiveState(switchOn);
+    Refresh();
+  }
+
   void OnDestroy() {
     GlobalEvents.OnMissionUpdate -= OnMissionUpdate;
   }

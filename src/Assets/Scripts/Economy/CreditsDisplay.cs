@@ -48,12 +48,14 @@ public class CreditsDisplay : UIGroup
         base.Start();
         P_EconomyManager.OnSuccessfulPurchase += HandleEventSuccessfulPurchase;
         P_EconomyManager.OnCreditsAwarded += HandleEventCreditsAwarded;
+        P_EconomyManager.OnFailedPurchase += HandleEventFailedPurchase;
     }
 
     void OnDestroy()
     {
         P_EconomyManager.OnSuccessfulPurchase -= HandleEventSuccessfulPurchase;
         P_EconomyManager.OnCreditsAwarded -= HandleEventCreditsAwarded;
+        P_EconomyManager.OnFailedPurchase -= HandleEventFailedPurchase;
     }
 
     public void Initialise( int numCredits )

@@ -140,7 +140,7 @@ public class UIRoot : MonoBehaviour
 			Transform node = AddNode(transform, menuName);
 			if (!startScene)
 			{
-				AddNode(node, "HUD");
+				AddNode(node, "HUD").gameObject.AddComponent<Hud>();
 			}
 			m_SceneMenu = node.gameObject.AddComponent<UISceneMenu>();
 		}

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 
 // The world map of the start scene "StartScene", an engine scene that is not written (the host's start builds the
-// managers only): the style manager, the event system, the map with a MapZone per config zone (each with a
-// LevelMarker per level of the zone, in the config's index order) and its helicopter, and the map screen's UI
+// managers only): the style manager, the event system, the main camera, the map with a MapZone per config zone (each
+// with a LevelMarker per level of the zone, in the config's index order) and its helicopter, and the map screen's UI
 // (LevelMenu, from its prefab, under the scene menu), with their serialized fields set as the scene sets them. The
 // prefabs the scene refers to sit under an inactive holder, as assets do outside the scene.
 public sealed class StartSceneMap
@@ -33,6 +33,10 @@ public sealed class StartSceneMap
 
         LevelScene.Node("UIStyleManager", null).AddComponent<P_UIStyleManager>();
         LevelScene.Node("EventSystem", null).AddComponent<UnityEngine.EventSystems.EventSystem>();
+        GameObject camera = LevelScene.Node("Main Camera", null);
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0f, 0f, -10f);
+        camera.AddComponent<Camera>();
 
         Transform prefabs = LevelScene.Node("Prefabs", null).transform;
         prefabs.gameObject.SetActive(false);

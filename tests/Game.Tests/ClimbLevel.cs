@@ -87,7 +87,8 @@ public static class ClimbLevel
         GameBoot.FramesUntil(() => LevelManager.instance.m_GameState == GameState.ReadyToStart);
     }
 
-    // What a level scene always holds: the level manager, the camera rig, the helicopter intro and the player.
+    // What a level scene always holds: the level manager, the camera rig, the helicopter intro and the player with
+    // its tap input.
     // A normal level also has its end flag, at the top.
     public static PlayerController Basics(Transform level, Vector3 playerPos, Vector3? endFlagPos = null)
     {
@@ -146,11 +147,14 @@ public static class ClimbLevel
             ("m_ParticlesConnectGrappleSnow", Particles("SnowParticles", hook.transform)),
             ("m_GrappleSpeedModifierOverDist", AnimationCurve.Constant(0, 1, 1)));
         Add<GrappleScript>(player, ("m_GrappleHookEnd", grappleHook));
-        return Add<PlayerController>(player,
+        PlayerController controller = Add<PlayerController>(player,
             ("m_ParticlePrefabDazed", dazed),
             ("m_ParticlesDazedPosition", player.transform),
             ("m_GrappleHook", grappleHook),
             ("m_ObjectGrappleForbid", Node("GrappleForbid", player.transform)));
+        // the player's tap input, which the level's HUD finds the player through
+        Add<GrappleInputManager>(player, ("m_PlayerPosZTransitionOnStartingClimbing", AnimationCurve.Linear(0, 1, 1, 0)));
+        return controller;
     }
 
     public static GameObject Mesh(string name, Transform parent)

@@ -56,4 +56,29 @@ public class MissionsInPlayTests
         Assert.EndsWith("(30/30)", TextOf(result));
         GameBoot.FramesUntil(() => !result.gameObject.activeSelf && !counter.gameObject.activeSelf, 300);
     }
+
+    [Fact]
+    public void ATimeChallengesCountdownFollowsThePlayerThroughTheClimb()
+    {
+        GameBoot.Start();
+        TutorialManager.Instance.FinishAllStep();
+        Challenge(0, "120005", 0); // complete a level within 120 seconds
+        Challenge(1, "120002", 0);
+        Challenge(2, "120006", 0);
+
+        LevelScene level = LevelScene.Load("100101");
+        level.RunStartSequence();
+
+        // the level start puts the player's HUD beside the player, with the time challenge's countdown on top
+        Transform playerHud = UIRoot.FindInChild<MissionHud>("HUD").transform.Find("PlayerHud");
+        Assert.Same(level.Player.gameObject, playerHud.GetComponent<UIFollowWorldObject>().m_WorldObjToFollow);
+        Transform countdown = playerHud.Find("Top");
+        Assert.Equal(1, countdown.childCount);
+        Assert.Equal("02:00", TextOf(countdown));
+
+        // the climb starts with the first grapple; two seconds on, two are gone
+        level.ShootGrappleAt(level.Player.transform.position + new Vector3(0, 20, 0));
+        GameBoot.Frames(130);
+        Assert.Equal("01:58", TextOf(countdown));
+    }
 }

@@ -910,6 +910,7 @@ public class GrappleScript : MonoBehaviour
 
 		// Reset current max distance
 		m_MaxDistanceClimbedSoFar = 0.0f;
+		m_MovingAllTheWayToTarget = false;
 
 		// Track the distance the player travels
 		m_PosStartedClimbingFrom = m_RigidBody.position;

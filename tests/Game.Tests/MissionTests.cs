@@ -39,4 +39,14 @@ public class MissionTests
         Assert.DoesNotContain(mission, P_MissionManager.GetCurrentChallengeMissions());
         Assert.Equal(credits + mission.rewardCoins, data.m_NumCredits);
     }
+
+    [Fact]
+    public void ChallengesArePickedByTheRuleOfTheMostZonesOpened()
+    {
+        GameBoot.Start();
+        Assert.Equal(1, P_MissionManager.Instance.GetSelectionRule().finishedZoneCount);
+        ZoneConfigItem second = Global.ZoneConfig.zones[1];
+        P_GameManager.instance.m_GameData.m_Zones[second.id].m_Status = ZoneStatus.Playable;
+        Assert.Equal(2, P_MissionManager.Instance.GetSelectionRule().finishedZoneCount);
+    }
 }

@@ -337,7 +337,7 @@ public class P_MissionManager : MonoBehaviour
 		int unlockedZoneCount = UnlockedZoneCount;
 		foreach (MissionSelectionRuleConfig selectionRule in m_missionConfig.selectionRules)
 		{
-			if (unlockedZoneCount >= selectionRule.finishedZoneCount && (missionSelectionRuleConfig == null || missionSelectionRuleConfig.finishedZoneCount > selectionRule.finishedZoneCount))
+			if (unlockedZoneCount >= selectionRule.finishedZoneCount && (missionSelectionRuleConfig == null || missionSelectionRuleConfig.finishedZoneCount < selectionRule.finishedZoneCount))
 			{
 				missionSelectionRuleConfig = selectionRule;
 			}

@@ -30,6 +30,7 @@ public class AnalyticsTests
             Assert.Contains(log, line => line.StartsWith("Analytics.CustomEvent CompletedLevelNormal {") && line.Contains("LevelName: 100101"));
             Assert.Contains("[Swrve] event level_complete_withtime {level=1-1, time=within20}", log);
             Assert.Contains("[Swrve] event level_complete {level=1-1}", log);
+            Assert.Contains("[Swrve] event first_complete_level {level=1-1}", log);
         }
         finally
         {

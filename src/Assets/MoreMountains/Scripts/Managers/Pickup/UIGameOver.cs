@@ -664,7 +664,7 @@ public class UIGameOver : UIGroupSubMenu
 			}
 			P_AnalyticsManager.instance.LevelEvent("CompletedLevelNormal",logParameters, levelData);
 			
-			if (levelData.m_NumTimesCompletedLevel + levelData.m_NumTimesFailed <= 0)
+			if (levelData.m_NumTimesCompletedLevel + levelData.m_NumTimesFailed <= 1)
 			{
 				P_AnalyticsManager.FirstCompleteLevelWithStars(levelData.m_LevelId, numPickupsCollectedThisPlaythrough);
 			}

@@ -7,41 +7,6 @@ using Xunit;
 
 public class NewPlayerMapTests
 {
-    // What the UI raycaster reports for a tap (there is no rendering): the objects under the pointer, top-most
-    // first, those that take raycasts (active, raycastTarget) only.
-    class UnderThePointer : BaseRaycaster
-    {
-        public GameObject[] Stack = new GameObject[0];
-
-        public override Camera eventCamera { get { return null; } }
-
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
-        {
-            foreach (GameObject go in Stack)
-            {
-                Graphic graphic = go.GetComponent<Graphic>();
-                if (!go.activeInHierarchy || graphic == null || !graphic.raycastTarget) continue;
-                resultAppendList.Add(new RaycastResult { gameObject = go, module = this, index = resultAppendList.Count });
-            }
-        }
-    }
-
-    // What the input module does with a tap: the top-most hit is pressed, released and clicked; it is returned.
-    static GameObject Tap(UnderThePointer pointer, params GameObject[] underThePointer)
-    {
-        pointer.Stack = underThePointer;
-        var data = new PointerEventData(EventSystem.current);
-        var hits = new List<RaycastResult>();
-        EventSystem.current.RaycastAll(data, hits);
-        data.pointerCurrentRaycast = hits[0];
-        data.pointerPressRaycast = hits[0];
-        GameObject top = hits[0].gameObject;
-        ExecuteEvents.ExecuteHierarchy(top, data, ExecuteEvents.pointerDownHandler);
-        ExecuteEvents.ExecuteHierarchy(top, data, ExecuteEvents.pointerUpHandler);
-        ExecuteEvents.ExecuteHierarchy(top, data, ExecuteEvents.pointerClickHandler);
-        return top;
-    }
-
     [Fact]
     public void ANewPlayersFirstMapShowsTheFirstZonesNewsWithStep1sFingerOnItsGoButtonWhichClosesItAndStep2Follows()
     {
@@ -50,7 +15,7 @@ public class NewPlayerMapTests
         TutorialManager tutorial = TutorialManager.Instance;
         StartSceneMap.Build(); // the map is ready (OnMainMenuReady) and step 1 starts
         Assert.Equal(1, tutorial.CurrentStepId);
-        UnderThePointer pointer = UIRoot.Instance.gameObject.AddComponent<UnderThePointer>();
+        UnderThePointer.Tapper pointer = UIRoot.Instance.gameObject.AddComponent<UnderThePointer.Tapper>();
         Transform guide = UIRoot.Instance.transform.Find("UICommon/UITutorialPanel");
         GameObject finger = guide.Find("Tap").gameObject;
 
@@ -70,7 +35,7 @@ public class NewPlayerMapTests
 
         // the finger only: the tap goes through to the go button, whose own call (ButtonGo, wired in the editor)
         // closes the news; step 1 is over and step 2 takes the new player to the first zone
-        GameObject tapped = Tap(pointer, guide.Find("ClickMask").gameObject, guide.gameObject, guide.Find("Mask").gameObject, go);
+        GameObject tapped = UnderThePointer.Tap(pointer, guide.Find("ClickMask").gameObject, guide.gameObject, guide.Find("Mask").gameObject, go);
         Assert.Same(go, tapped);
         news.ButtonGo();
         Assert.Equal(2, tutorial.CurrentStepId);

@@ -6,40 +6,6 @@ using Xunit;
 
 public class TutorialGuideTests
 {
-    // What the UI raycaster reports for a tap (there is no rendering): the objects under the pointer, top-most
-    // first, those that take raycasts (active, raycastTarget) only.
-    class UnderThePointer : BaseRaycaster
-    {
-        public GameObject[] Stack = new GameObject[0];
-
-        public override Camera eventCamera { get { return null; } }
-
-        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
-        {
-            foreach (GameObject go in Stack)
-            {
-                Graphic graphic = go.GetComponent<Graphic>();
-                if (!go.activeInHierarchy || graphic == null || !graphic.raycastTarget) continue;
-                resultAppendList.Add(new RaycastResult { gameObject = go, module = this, index = resultAppendList.Count });
-            }
-        }
-    }
-
-    // What the input module does with a tap: the top-most hit is pressed, released and clicked.
-    static void Tap(UnderThePointer pointer, params GameObject[] underThePointer)
-    {
-        pointer.Stack = underThePointer;
-        var data = new PointerEventData(EventSystem.current);
-        var hits = new List<RaycastResult>();
-        EventSystem.current.RaycastAll(data, hits);
-        data.pointerCurrentRaycast = hits[0];
-        data.pointerPressRaycast = hits[0];
-        GameObject top = hits[0].gameObject;
-        ExecuteEvents.ExecuteHierarchy(top, data, ExecuteEvents.pointerDownHandler);
-        ExecuteEvents.ExecuteHierarchy(top, data, ExecuteEvents.pointerUpHandler);
-        ExecuteEvents.ExecuteHierarchy(top, data, ExecuteEvents.pointerClickHandler);
-    }
-
     static Button MapButton(string name, Vector3 position, params string[] tutorialKeys)
     {
         var go = new GameObject(name);
@@ -66,7 +32,7 @@ public class TutorialGuideTests
         camera.transform.position = new Vector3(0, 0, -10);
         camera.AddComponent<Camera>();
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        UnderThePointer pointer = UIRoot.Instance.gameObject.AddComponent<UnderThePointer>();
+        UnderThePointer.Tapper pointer = UIRoot.Instance.gameObject.AddComponent<UnderThePointer.Tapper>();
         Button play = MapButton("Button_Play", new Vector3(120, -300, 0), "main_play");
         Button settings = MapButton("Button_Settings", new Vector3(-300, 500, 0));
         int plays = 0, settingsOpened = 0;
@@ -90,12 +56,12 @@ public class TutorialGuideTests
         Assert.True(dialog.gameObject.activeSelf);
 
         // anywhere else the overlay takes the tap
-        Tap(pointer, panel.gameObject, settings.gameObject);
+        UnderThePointer.Tap(pointer, panel.gameObject, settings.gameObject);
         Assert.Equal(0, settingsOpened);
         Assert.Equal(4, tutorial.CurrentStepId);
 
         // through the hole the tap reaches the play button; step 4 is over and step 5 waits for the next level
-        Tap(pointer, mask.gameObject, panel.gameObject, play.gameObject);
+        UnderThePointer.Tap(pointer, mask.gameObject, panel.gameObject, play.gameObject);
         Assert.Equal(1, plays);
         Assert.Equal(5, tutorial.CurrentStepId);
         GameBoot.Frames(1);
@@ -107,7 +73,7 @@ public class TutorialGuideTests
         Assert.False(dialog.gameObject.activeSelf);
 
         // the step's listener is gone from the button
-        Tap(pointer, play.gameObject);
+        UnderThePointer.Tap(pointer, play.gameObject);
         Assert.Equal(2, plays);
         Assert.Equal(5, tutorial.CurrentStepId);
     }
@@ -118,7 +84,7 @@ public class TutorialGuideTests
         GameBoot.Start();
         TutorialManager tutorial = TutorialManager.Instance;
         TutorialManager.UpdateFromOuterSource("{\"m_FinishedSteps\":[1,2],\"m_AnalyticsIds\":[]}");
-        UnderThePointer pointer = UIRoot.Instance.gameObject.AddComponent<UnderThePointer>();
+        UnderThePointer.Tapper pointer = UIRoot.Instance.gameObject.AddComponent<UnderThePointer.Tapper>();
         Transform panel = UIRoot.Instance.transform.Find("UICommon/UITutorialPanel");
         Image mask = panel.Find("Mask").GetComponent<Image>();
         Transform dialog = UIRoot.Instance.transform.Find("UICommon/UIDialogPanel");
@@ -165,7 +131,7 @@ public class TutorialGuideTests
         Assert.True(survivorDialog);
         GameObject next = tutorial.GetTutorialObject("over_next").gameObject;
         Assert.Same(UIRoot.FindInChild<UIGameOver>().transform.Find("Control/Button_Next").gameObject, next);
-        Tap(pointer, mask.gameObject, panel.gameObject, next);
+        UnderThePointer.Tap(pointer, mask.gameObject, panel.gameObject, next);
         GameBoot.Frames(1);
         Assert.True(tutorial.HasAnalyticsData("3"));
         Assert.Null(tutorial.GetComponent<TutorialItem3>());

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 // An unlocked helicopter is put to use by the entry's button (GameData.m_CurrrentHelicopterId, the helicopter of
 // the map and of the rescues) and gets the chosen mark; OnActionClick tells the screen, which unmarks the others
 // and changes the map's helicopter. A locked one is bought with coins first, once the player confirms.
-public class UIHelicopterEntry : UIGroup
+public class UIHelicopterEntry : UIBaseEntry
 {
 	[SerializeField] Image m_ImageIcon;
 	[SerializeField] Localize m_TextName;
@@ -30,13 +30,13 @@ public class UIHelicopterEntry : UIGroup
 		m_unlocked = item.isUnlock;
 		gameObject.name = "Helicopter_" + item.id;
 
-		ImageIcon.sprite = item.SpriteIcon;
-		TextName.SetTerm(item.name);
-		TextDesc.SetTerm(item.desc);
-		TextPrice.text = item.price.ToString();
+		m_ImageIcon.sprite = item.SpriteIcon;
+		m_TextName.SetTerm(item.name);
+		m_TextDesc.SetTerm(item.desc);
+		m_TextPrice.text = item.price.ToString();
 
-		UIGroupBuy.SetActive(!m_unlocked);
-		ChosenIcon.SetActive(m_unlocked && m_Id == P_GameManager.instance.m_GameData.m_CurrrentHelicopterId);
+		m_UIGroupBuy.SetActive(!m_unlocked);
+		m_ChosenIcon.SetActive(m_unlocked && m_Id == P_GameManager.instance.m_GameData.m_CurrrentHelicopterId);
 	}
 
 	public void ButtonAction()
@@ -63,16 +63,7 @@ public class UIHelicopterEntry : UIGroup
 
 	public void UnChoose()
 	{
-		ChosenIcon.SetActive(false);
-	}
-
-	// Hides the entry from view while it keeps its place in the list.
-	public void SetUIVisible(bool visible)
-	{
-		CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
-		canvasGroup.alpha = visible ? 1f : 0f;
-		canvasGroup.interactable = visible;
-		canvasGroup.blocksRaycasts = visible;
+		m_ChosenIcon.SetActive(false);
 	}
 
 	void Buy()
@@ -85,7 +76,7 @@ public class UIHelicopterEntry : UIGroup
 		P_AnalyticsManager.BuyHelicopterWithCoin(m_Id);
 
 		m_unlocked = true;
-		UIGroupBuy.SetActive(false);
+		m_UIGroupBuy.SetActive(false);
 		UICollectionScreen.UnlockEntry(CollectionTabPanelState.Helicopter, m_Id);
 
 		Choose();
@@ -96,91 +87,11 @@ public class UIHelicopterEntry : UIGroup
 		P_GameManager.instance.m_GameData.m_CurrrentHelicopterId = m_Id;
 		P_GameManager.instance.SaveAllDataRequest();
 
-		ChosenIcon.SetActive(true);
+		m_ChosenIcon.SetActive(true);
 
 		if (OnActionClick != null)
 		{
 			OnActionClick(m_Id);
 		}
-	}
-
-	Image ImageIcon
-	{
-		get
-		{
-			if (m_ImageIcon == null)
-			{
-				m_ImageIcon = CreateChild<Image>("Image_Icon");
-			}
-			return m_ImageIcon;
-		}
-	}
-
-	Localize TextName
-	{
-		get
-		{
-			if (m_TextName == null)
-			{
-				m_TextName = CreateChild<Text>("Text_Name").gameObject.AddComponent<Localize>();
-			}
-			return m_TextName;
-		}
-	}
-
-	Localize TextDesc
-	{
-		get
-		{
-			if (m_TextDesc == null)
-			{
-				m_TextDesc = CreateChild<Text>("Text_Desc").gameObject.AddComponent<Localize>();
-			}
-			return m_TextDesc;
-		}
-	}
-
-	Text TextPrice
-	{
-		get
-		{
-			if (m_TextPrice == null)
-			{
-				m_TextPrice = CreateChild<Text>("Text_Price");
-			}
-			return m_TextPrice;
-		}
-	}
-
-	// The price and the buy button, shown while the helicopter is locked.
-	GameObject UIGroupBuy
-	{
-		get
-		{
-			if (m_UIGroupBuy == null)
-			{
-				m_UIGroupBuy = TextPrice.gameObject;
-			}
-			return m_UIGroupBuy;
-		}
-	}
-
-	GameObject ChosenIcon
-	{
-		get
-		{
-			if (m_ChosenIcon == null)
-			{
-				m_ChosenIcon = CreateChild<Image>("Image_Chosen").gameObject;
-			}
-			return m_ChosenIcon;
-		}
-	}
-
-	T CreateChild<T>(string childName) where T : Component
-	{
-		GameObject child = new GameObject(childName);
-		child.transform.SetParent(transform, false);
-		return child.AddComponent<T>();
 	}
 }

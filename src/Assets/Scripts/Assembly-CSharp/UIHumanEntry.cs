@@ -7,7 +7,7 @@ using UnityEngine.UI;
 // put to use by the entry's button: it becomes the climber of the levels (GameData.m_CurrentCharId) and gets the
 // chosen mark; OnActionClick tells the screen, which unmarks the others. A character the player has not got yet
 // shows as a dark silhouette and can't be chosen.
-public class UIHumanEntry : UIGroup
+public class UIHumanEntry : UIBaseEntry
 {
 	// The character won in the spring event.
 	const string k_SpringEventCharacterId = "1000153";
@@ -29,10 +29,10 @@ public class UIHumanEntry : UIGroup
 		m_know = know;
 		gameObject.name = "Human_" + id;
 
-		TextName.SetTerm(name);
-		TextDescribe.SetTerm(describe);
-		ImageIcon.sprite = icon;
-		ImageIcon.color = know ? Color.white : Color.black;
+		m_TextName.SetTerm(name);
+		m_TextDescribe.SetTerm(describe);
+		m_ImageIcon.sprite = icon;
+		m_ImageIcon.color = know ? Color.white : Color.black;
 
 		SetIconActive(know && id == P_GameManager.instance.m_GameData.m_CurrentCharId);
 	}
@@ -68,70 +68,6 @@ public class UIHumanEntry : UIGroup
 	// Shows or hides the chosen mark.
 	public void SetIconActive(bool active)
 	{
-		ChosenIcon.SetActive(active);
-	}
-
-	// Hides the entry from view while it keeps its place in the list.
-	public void SetUIVisible(bool visible)
-	{
-		CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
-		canvasGroup.alpha = visible ? 1f : 0f;
-		canvasGroup.interactable = visible;
-		canvasGroup.blocksRaycasts = visible;
-	}
-
-	Image ImageIcon
-	{
-		get
-		{
-			if (m_ImageIcon == null)
-			{
-				m_ImageIcon = CreateChild<Image>("Image_Icon");
-			}
-			return m_ImageIcon;
-		}
-	}
-
-	Localize TextName
-	{
-		get
-		{
-			if (m_TextName == null)
-			{
-				m_TextName = CreateChild<Text>("Text_Name").gameObject.AddComponent<Localize>();
-			}
-			return m_TextName;
-		}
-	}
-
-	Localize TextDescribe
-	{
-		get
-		{
-			if (m_TextDescribe == null)
-			{
-				m_TextDescribe = CreateChild<Text>("Text_Describe").gameObject.AddComponent<Localize>();
-			}
-			return m_TextDescribe;
-		}
-	}
-
-	GameObject ChosenIcon
-	{
-		get
-		{
-			if (m_ChosenIcon == null)
-			{
-				m_ChosenIcon = CreateChild<Image>("Image_Chosen").gameObject;
-			}
-			return m_ChosenIcon;
-		}
-	}
-
-	T CreateChild<T>(string childName) where T : Component
-	{
-		GameObject child = new GameObject(childName);
-		child.transform.SetParent(transform, false);
-		return child.AddComponent<T>();
+		m_ChosenIcon.SetActive(active);
 	}
 }

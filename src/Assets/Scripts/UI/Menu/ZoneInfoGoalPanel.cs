@@ -20,7 +20,7 @@ public class ZoneInfoGoalPanel : MonoBehaviour
 		name = "ZoneInfoGoalPanel_" + zoneId;
 
 		ZoneData zoneData = P_GameManager.instance.m_GameData.GetZoneData(zoneId);
-		TextZoneName.SetTerm(zoneData.m_ZoneName);
+		m_TextZoneName.SetTerm(zoneData.m_ZoneName);
 
 		List<UserMissionItem> storyMissions = P_MissionManager.GetStoryMission(zoneId);
 		int done = 0;
@@ -31,37 +31,6 @@ public class ZoneInfoGoalPanel : MonoBehaviour
 				done++;
 			}
 		}
-		TextGoal.text = string.Format("{0}/{1}", done, storyMissions.Count);
-	}
-
-	private Localize TextZoneName
-	{
-		get
-		{
-			if (m_TextZoneName == null)
-			{
-				m_TextZoneName = CreateChild<Text>("Text_ZoneName").gameObject.AddComponent<Localize>();
-			}
-			return m_TextZoneName;
-		}
-	}
-
-	private Text TextGoal
-	{
-		get
-		{
-			if (m_TextGoal == null)
-			{
-				m_TextGoal = CreateChild<Text>("Text_Goal");
-			}
-			return m_TextGoal;
-		}
-	}
-
-	private T CreateChild<T>(string childName) where T : Component
-	{
-		GameObject child = new GameObject(childName);
-		child.transform.SetParent(transform, false);
-		return child.AddComponent<T>();
+		m_TextGoal.text = string.Format("{0}/{1}", done, storyMissions.Count);
 	}
 }

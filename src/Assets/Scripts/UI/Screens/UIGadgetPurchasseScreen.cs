@@ -21,10 +21,10 @@ public class UIGadgetPurchasseScreen : UIGroupSubMenu
         m_gadget = (UserGadget)param;
         FindGadgetBundle(m_gadget.m_config.id);
 
-        ImageIcon.sprite = m_gadget.Icon;
-        TextName.SetTerm(m_gadget.m_config.nameKey);
-        TextCount.text = string.Format("+{0}", m_content.count);
-        TextPrice.text = P_PurchaseManager.instance.GetLocalisedPriceString(m_bundle.product_id);
+        m_ImageIcon.sprite = m_gadget.Icon;
+        m_TextName.SetTerm(m_gadget.m_config.nameKey);
+        m_TextCount.text = string.Format("+{0}", m_content.count);
+        m_TextPrice.text = P_PurchaseManager.instance.GetLocalisedPriceString(m_bundle.product_id);
     }
 
     public void ButtonBuy()
@@ -58,60 +58,5 @@ public class UIGadgetPurchasseScreen : UIGroupSubMenu
                 }
             }
         }
-    }
-
-    private Image ImageIcon
-    {
-        get
-        {
-            if (m_ImageIcon == null)
-            {
-                m_ImageIcon = CreateChild<Image>("Image_Icon");
-            }
-            return m_ImageIcon;
-        }
-    }
-
-    private Localize TextName
-    {
-        get
-        {
-            if (m_TextName == null)
-            {
-                m_TextName = CreateChild<Text>("Text_Name").gameObject.AddComponent<Localize>();
-            }
-            return m_TextName;
-        }
-    }
-
-    private Text TextCount
-    {
-        get
-        {
-            if (m_TextCount == null)
-            {
-                m_TextCount = CreateChild<Text>("Text_Count");
-            }
-            return m_TextCount;
-        }
-    }
-
-    private Text TextPrice
-    {
-        get
-        {
-            if (m_TextPrice == null)
-            {
-                m_TextPrice = CreateChild<Text>("Text_Price");
-            }
-            return m_TextPrice;
-        }
-    }
-
-    private T CreateChild<T>(string childName) where T : Component
-    {
-        GameObject child = new GameObject(childName);
-        child.transform.SetParent(transform, false);
-        return child.AddComponent<T>();
     }
 }

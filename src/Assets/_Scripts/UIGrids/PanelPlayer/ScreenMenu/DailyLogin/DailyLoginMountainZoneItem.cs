@@ -52,8 +52,8 @@ public class DailyLoginMountainZoneItem : MonoBehaviour
     {
         gameObject.name = "Zone_" + id;
 
-        TitleImage.sprite = titleImage;
-        TitleName.SetTerm(titleName);
+        m_TitleImage.sprite = titleImage;
+        m_TitleName.SetTerm(titleName);
 
         for (int g = 0; g < groups.Count; g++)
         {
@@ -66,7 +66,7 @@ public class DailyLoginMountainZoneItem : MonoBehaviour
                 role.reward = Global.RewardConfig.GetRewardNumberByMemberType(role.member.IsVip);
 
                 GameObject roleObject = new GameObject("Role_" + role.member.m_id);
-                roleObject.transform.SetParent(RoleRoot, false);
+                roleObject.transform.SetParent(m_RoleRoot, false);
                 roleObject.transform.localPosition = new Vector3(m * k_RoleWidth, -g * k_RowHeight, 0f);
                 role.image = roleObject.AddComponent<Image>();
 
@@ -171,49 +171,5 @@ public class DailyLoginMountainZoneItem : MonoBehaviour
                     .Append(roleTransform.DOLocalMoveY(y, 0.15f));
             }
         }
-    }
-
-    private Image TitleImage
-    {
-        get
-        {
-            if (m_TitleImage == null)
-            {
-                m_TitleImage = CreateChild<Image>("Image_Title");
-            }
-            return m_TitleImage;
-        }
-    }
-
-    private Localize TitleName
-    {
-        get
-        {
-            if (m_TitleName == null)
-            {
-                m_TitleName = CreateChild<Text>("Text_Title").gameObject.AddComponent<Localize>();
-            }
-            return m_TitleName;
-        }
-    }
-
-    private Transform RoleRoot
-    {
-        get
-        {
-            if (m_RoleRoot == null)
-            {
-                m_RoleRoot = CreateChild<RectTransform>("Roles");
-                m_RoleRoot.localPosition = new Vector3(0f, -k_TitleHeight, 0f);
-            }
-            return m_RoleRoot;
-        }
-    }
-
-    private T CreateChild<T>(string childName) where T : Component
-    {
-        GameObject child = new GameObject(childName);
-        child.transform.SetParent(transform, false);
-        return child.AddComponent<T>();
     }
 }

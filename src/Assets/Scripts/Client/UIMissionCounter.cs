@@ -19,7 +19,7 @@ public class UIMissionCounter : UIGroup {
   public UserMissionItem MissionItem { get; private set; }
 
   public string Text {
-    set { TextComponent.text = value; }
+    set { m_Text.text = value; }
   }
 
   // realtime: follow every update of the mission; showDescription: the description with the progress, or the
@@ -33,11 +33,6 @@ public class UIMissionCounter : UIGroup {
   }
 
   public void SetIcon(Sprite sprite) {
-    if (m_Icon == null) {
-      GameObject icon = new GameObject("Icon");
-      icon.transform.SetParent(transform, false);
-      m_Icon = icon.AddComponent<Image>();
-    }
     m_Icon.sprite = sprite;
   }
 
@@ -72,19 +67,5 @@ public class UIMissionCounter : UIGroup {
       return;
     }
     Text = m_showDescription ? MissionItem.GetFormatedDesc() : MissionItem.GetFormatedValue();
-  }
-
-  Text TextComponent {
-    get {
-      if (m_Text == null) {
-        m_Text = GetComponentInChildren<Text>(true);
-        if (m_Text == null) {
-          GameObject text = new GameObject("Text");
-          text.transform.SetParent(transform, false);
-          m_Text = text.AddComponent<Text>();
-        }
-      }
-      return m_Text;
-    }
   }
 }

@@ -18,12 +18,12 @@ public class UIMissionListViewItem : UIGroup {
   public void Init(UserMissionItem data, bool lastValue) {
     m_data = data;
     name = "Mission_" + data.id;
-    TextDesc.text = data.GetFormatedDesc(lastValue ? data.lastValue : -1f);
+    m_TextDesc.text = data.GetFormatedDesc(lastValue ? data.lastValue : -1f);
     transform.localScale = Vector3.one;
   }
 
   public void Play() {
-    TextDesc.text = m_data.GetFormatedDesc();
+    m_TextDesc.text = m_data.GetFormatedDesc();
 
     transform.localScale = Vector3.one;
     DOTween.Sequence()
@@ -32,19 +32,5 @@ public class UIMissionListViewItem : UIGroup {
 
     string sound = m_data.Status == MissionStatus.Failed ? SFXLib.FX.MissionFailed : SFXLib.FX.MissionComplete;
     SoundManager.Instance.PlayOneShotSound(sound, transform);
-  }
-
-  Text TextDesc {
-    get {
-      if (m_TextDesc == null) {
-        m_TextDesc = GetComponentInChildren<Text>(true);
-        if (m_TextDesc == null) {
-          GameObject text = new GameObject("Text_Desc");
-          text.transform.SetParent(transform, false);
-          m_TextDesc = text.AddComponent<Text>();
-        }
-      }
-      return m_TextDesc;
-    }
   }
 }

@@ -95,8 +95,7 @@ namespace UnityEngine
                 return copy;
             }
             if (depth > 10 || v is Delegate) return null;
-            if (t.Namespace == "UnityEngine.Events") return Activator.CreateInstance(t);
-            if (!t.IsSerializable && !t.IsValueType) return v;
+            if (!t.IsSerializable && !t.IsValueType && !(v is Events.UnityEventBase)) return v;
             object clone = t.IsValueType ? v : Activator.CreateInstance(t, true);
             if (t.IsValueType && t.Assembly == typeof(Object).Assembly) return v;
             foreach (FieldInfo f in Serialization.Fields(t)) f.SetValue(clone, CloneValue(f.GetValue(v), f.FieldType, map, depth + 1));

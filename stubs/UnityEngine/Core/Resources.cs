@@ -6,6 +6,9 @@
 // A ScriptableObject held in a field is written inline as an object, or as a string naming another asset.
 // A field that holds a GameObject or a Component (or an array or list of them) is written as a path inside the
 // prefab ("" is its root, "Hook/Open" a child), or as "Resources:<path>" for another asset.
+// A UnityEvent field (a Button's m_OnClick) holds the calls wired in the editor:
+//   {"m_PersistentCalls": [{"m_Target": <path>, "m_TargetAssemblyTypeName": <component type>, "m_MethodName": <name>,
+//                           "m_Argument": <at most one string, int, float or bool>}]}
 // Art, sounds and other assets that the game does not ship as data are missing: Load gives null, as Unity does.
 using System;
 using System.Collections.Generic;
@@ -97,7 +100,14 @@ namespace UnityEngine
         {
             var links = new List<Link>();
             GameObject root = BuildPrefab(data, null, links);
-            foreach (Link l in links) l.Field.SetValue(l.Target, Resolve(root, l.Value, l.Field.FieldType));
+            foreach (Link l in links)
+            {
+                if (l.Value is JObject call)
+                    ((Events.UnityEventBase)l.Field.GetValue(l.Target)).AddPersistentCall(
+                        (Object)ResolveOne(root, (string)call["m_Target"], FindType((string)call["m_TargetAssemblyTypeName"])),
+                        (string)call["m_MethodName"], (call["m_Argument"] as JValue)?.Value);
+                else l.Field.SetValue(l.Target, Resolve(root, l.Value, l.Field.FieldType));
+            }
             return root;
         }
 
@@ -123,6 +133,11 @@ namespace UnityEngine
                 if (!(c["fields"] is JObject fields)) continue;
                 foreach (var f in Serialization.Fields(type))
                 {
+                    if (fields[f.Name] is JObject ev && ev["m_PersistentCalls"] is JArray calls && typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType))
+                    {
+                        foreach (JToken call in calls) links.Add(new Link { Target = comp, Field = f, Value = call });
+                        ev.Remove("m_PersistentCalls");
+                    }
                     if (fields[f.Name] == null || !IsReference(f.FieldType)) continue;
                     links.Add(new Link { Target = comp, Field = f, Value = fields[f.Name] });
                     fields.Remove(f.Name);

@@ -37,8 +37,7 @@ public class DebugMenuTests
         GameBoot.Frames(1);
         Assert.Equal("Double click to unlock (off)", label.text);
 
-        // the button's click: its DebugMenu action, then the DebugButton's own refresh on the next frame
-        DebugMenu.DoubleClickToUnlock();
+        // the button's click: its DebugMenu action (wired in the view), then the DebugButton's own refresh on the next frame
         button.GetComponent<Button>().onClick.Invoke();
         GameBoot.Frames(1);
 

@@ -33,11 +33,10 @@ public class NewPlayerMapTests
         Assert.False(tutorial.GetTutorialObject("share").gameObject.activeSelf);
         Assert.True(Vector3.Distance(go.transform.position, finger.transform.position) < 0.01f);
 
-        // the finger only: the tap goes through to the go button, whose own call (ButtonGo, wired in the editor)
+        // the finger only: the tap goes through to the go button, whose own call (ButtonGo, wired in the view)
         // closes the news; step 1 is over and step 2 takes the new player to the first zone
         GameObject tapped = UnderThePointer.Tap(pointer, guide.Find("ClickMask").gameObject, guide.gameObject, guide.Find("Mask").gameObject, go);
         Assert.Same(go, tapped);
-        news.ButtonGo();
         Assert.Equal(2, tutorial.CurrentStepId);
         Assert.True(tutorial.GetTutorialObject("newsback").gameObject.activeSelf);
         Assert.True(tutorial.GetTutorialObject("share").gameObject.activeSelf);

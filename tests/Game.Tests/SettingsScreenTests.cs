@@ -36,9 +36,8 @@ public class SettingsScreenTests
         Assert.True(SoundManager.Instance.IsPlaying(music)); // the map's music
         Assert.Equal(1f, Volume(music));
 
-        // the tap on the map's settings button: its own call (wired in the editor), then what step 1 hooked on it
-        map.Menu.GetComponentInChildren<UITopDisplay>().ButtonSettings();
-        map.Menu.GetSettingButton().GetComponentInChildren<Button>().onClick.Invoke();
+        // the tap on the map's settings button: its own call (wired in the view), then what step 1 hooked on it
+        UnderThePointer.Tap(map.Menu.GetSettingButton().transform.Find("Button"));
         UISettingsMenuScreen screen = UIRoot.FindInChild<UISettingsMenuScreen>();
         Transform view = screen.transform;
         GameBoot.Frames(1);
@@ -71,10 +70,10 @@ public class SettingsScreenTests
         // language and closes the menus
         string changedTo = null;
         GlobalEvents.OnLanguageChange += code => changedTo = code;
-        screen.ButtonLanguage();
+        UnderThePointer.Tap(view.Find("Button_Language"));
         UILanguageScreen languages = UIRoot.FindInChild<UILanguageScreen>();
         Assert.True(languages.gameObject.activeSelf && screen.gameObject.activeSelf);
-        languages.ButtonChangeLanguage("zh-CN");
+        UnderThePointer.Tap(languages.transform.Find("Button_zh-CN"));
         Assert.Equal("zh-CN", LocalizationManager.CurrentLanguageCode);
         Assert.Equal("zh-CN", P_GameManager.instance.m_LanguageCode);
         Assert.Equal("zh-CN", changedTo);

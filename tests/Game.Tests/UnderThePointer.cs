@@ -25,6 +25,12 @@ public static class UnderThePointer
         }
     }
 
+    // A tap on a button that nothing covers: the engine clicks it (an inactive or disabled button takes no click).
+    public static void Tap(Transform button)
+    {
+        ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    }
+
     // What the input module does with a tap: the top-most hit is pressed, released and clicked; it is returned.
     public static GameObject Tap(Tapper pointer, params GameObject[] underThePointer)
     {

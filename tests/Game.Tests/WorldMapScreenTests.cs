@@ -30,18 +30,18 @@ public class WorldMapScreenTests
         Assert.False(Shown(info, "Play"));
         Assert.Equal("20", info.transform.Find("Unlock/Button_Unlock/Text_Cost").GetComponent<Text>().text);
 
-        info.ButtonUnlock(); // asks first
+        UnderThePointer.Tap(info.transform.Find("Unlock/Button_Unlock")); // asks first
         UIMessageBox confirm = UIRoot.FindInChild<UIMessageBox>();
         Assert.Equal("20", confirm.transform.Find("UseCoin/Count").GetComponent<Text>().text);
         Assert.Equal(LevelStatus.Locked, level.m_Status);
-        confirm.Button1Click();
+        UnderThePointer.Tap(confirm.transform.Find("Button1"));
 
         Assert.Equal(10, data.m_NumCredits);
         Assert.Equal(LevelStatus.Playable, level.m_Status);
         Assert.True(Shown(info, "Play"));
         Assert.False(Shown(info, "Unlock"));
 
-        info.ButtonPlay();
+        UnderThePointer.Tap(info.transform.Find("Play/Button_Play"));
         GameBoot.FramesUntil(() => SceneManager.GetActiveScene().name == "Level_100103", 120);
     }
 

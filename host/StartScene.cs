@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -12,12 +13,16 @@ public static class StartScene
         SceneManager.SetActiveScene(SceneManager.CreateScene(Name));
         new GameObject("SoundManager").AddComponent<SoundManager>();
         Transform gameManager = new GameObject("GameManager").AddComponent<P_GameManager>().transform;
-        new GameObject("P_AnalyticsManager").AddComponent<P_AnalyticsManager>();
+        // the Swrve SDK's component sits on the analytics object, which the scene keeps across levels
+        new GameObject("P_AnalyticsManager").AddComponent<P_AnalyticsManager>().gameObject.AddComponent<SwrveComponent>();
         new GameObject("P_EconomyManager").AddComponent<P_EconomyManager>();
         // The managers that don't keep themselves across scenes live under the GameManager, which does.
         Child(gameManager, "P_MissionManager").AddComponent<P_MissionManager>();
         Child(gameManager, "P_GadgetManager").AddComponent<P_GadgetManager>();
-        Child(gameManager, "P_DialogManager").AddComponent(System.Type.GetType("P_DialogManager, Game"));
+        Component dialogs = Child(gameManager, "P_DialogManager").AddComponent(System.Type.GetType("P_DialogManager, Game"));
+        // the dialogs of the first collapsing snow, rock, cat and lava (Dialog_<id> in the GameConfig's dialogConfig)
+        foreach (var (field, id) in new[] { ("m_FirstCollapsingSnowID", 2801), ("m_FirstRockID", 2901), ("m_FirstCatID", 3001), ("m_FirstLavaID", 3101) })
+            dialogs.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(dialogs, id);
         Child(gameManager, "LeaderboardManager").AddComponent<LeaderboardManager>();
         new GameObject("P_AdManager").AddComponent<P_AdManager>();
         new GameObject("P_AmbienceManager").AddComponent<P_AmbienceManager>();

@@ -14,9 +14,6 @@ public class AnalyticsTests
         Application.logMessageReceived += record;
         try
         {
-            // the Swrve SDK's component, held by the start scene's analytics object
-            P_AnalyticsManager.instance.gameObject.AddComponent<SwrveComponent>();
-
             LevelScene level = LevelScene.Load("100101");
             level.RunStartSequence();
             level.ShootGrappleAt(level.Player.transform.position + new Vector3(0, 20, 0));

@@ -59,6 +59,26 @@ public static class ClimbLevel
         return Node("Collision_Main", go.transform).AddComponent<CircleCollider2D>();
     }
 
+    // A mountain cat as a level places it: its body, the zone it spots prey in and the trigger it catches them with.
+    public static MountainCat MountainCat(Transform level, Vector3 position)
+    {
+        GameObject cat = Node("MountainCat", level, position);
+        cat.AddComponent<Rigidbody2D>();
+        Colliders(cat);
+        Collider2D spot = Node("AttackZone", cat.transform).AddComponent<CircleCollider2D>();
+        Collider2D catcher = Node("CatchTarget", cat.transform).AddComponent<CircleCollider2D>();
+        spot.isTrigger = catcher.isTrigger = true;
+        catcher.enabled = false;
+        return Add<MountainCat>(cat,
+            ("m_Animator", cat.AddComponent<Animator>()),
+            ("m_AttackZoneTriggerCollider", spot),
+            ("m_CatchTargetTriggerCollider", catcher),
+            ("m_PreyAttachPosPlayer", Node("PreyAttachPosPlayer", cat.transform)),
+            ("m_PreyAttachPosNonPlayerObjects", Node("PreyAttachPosNonPlayerObjects", cat.transform)),
+            ("m_ParticlePrefabDazed", Particles("DazedParticles", cat.transform)),
+            ("m_ParticlesDazedPosition", cat.transform));
+    }
+
     // Loads the level through the game (as the map's LevelMenu does on a level request) and builds its objects under
     // one root, inactive while it is built and activated at once, as a scene's objects wake together.
     public static void Load(string levelId, Action<Transform> build)

@@ -115,6 +115,29 @@ public class GadgetsInPlayTests
     }
 
     [Fact]
+    public void TheHazardRepulsorPunchesAMountainCatThatComesNearAway()
+    {
+        GameBoot.Start();
+        TutorialManager.Instance.FinishAllStep();
+        P_GadgetManager.AddGadgetCount(GadgetType.HazardRepulsorUnit, 1);
+        MountainCat cat = null;
+        LevelScene level = StartLevelWith(new[] { GadgetType.HazardRepulsorUnit }, scene => cat = ClimbLevel.MountainCat(scene.Root, new Vector3(3, 6, 0)));
+        level.ShootGrappleAt(level.Player.transform.position + new Vector3(0, 20, 0));
+        GameBoot.FramesUntil(() => level.Grapple.m_GrappleAttached, 60);
+
+        // what physics sends when the cat enters the repulsor's field around the player
+        Gadget_HazardRepulsorUnit repulsor = level.Player.GetComponentInChildren<Gadget_HazardRepulsorUnit>();
+        Vector2 player = level.Player.transform.position;
+        ClimbLevel.Touch(repulsor, cat.transform.Find("Collision_Main").GetComponent<Collider2D>());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<GadgetPunchFist>());
+
+        // the fist reaches the cat and knocks it away from the player, then is gone
+        GameBoot.FramesUntil(() => cat.m_RigidBody.velocity != Vector2.zero, 60);
+        Assert.True(Vector2.Dot(cat.m_RigidBody.velocity, cat.m_RigidBody.position - player) > 0, "knocked " + cat.m_RigidBody.velocity);
+        GameBoot.FramesUntil(() => UnityEngine.Object.FindObjectOfType<GadgetPunchFist>() == null, 120);
+    }
+
+    [Fact]
     public void TheRadarPointsTheWayToASurvivorStillOnTheMountainUntilHeIsRescued()
     {
         GameBoot.Start();

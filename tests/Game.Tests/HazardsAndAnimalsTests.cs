@@ -86,6 +86,27 @@ public class HazardsAndAnimalsTests
     }
 
     [Fact]
+    public void TheFirstMountainCatLevelShowsTheCatDialogAsTheClimbStarts()
+    {
+        GameBoot.Start();
+        PlayerController player = null;
+        Load("100304", level =>
+        {
+            player = Basics(level, Vector3.zero, new Vector3(0, 100, 0));
+            MountainCat(level, new Vector3(4, 10, 0));
+        });
+        Transform panel = UIRoot.Instance.transform.Find("UICommon/UIDialogPanel");
+
+        StartClimbing(player);
+        GameBoot.Frames(40);
+
+        Assert.True(panel.gameObject.activeSelf);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("Dialog_3001"), panel.Find("Dialog/Content/Text").GetComponent<UnityEngine.UI.Text>().text);
+        GameBoot.FramesUntil(() => !panel.gameObject.activeSelf, 600);
+        Assert.Contains(3001, P_GameManager.instance.m_GameData.m_DialogData);
+    }
+
+    [Fact]
     public void LavaBurnsThePlayerWhoStaysInItTooLong()
     {
         GameBoot.Start();

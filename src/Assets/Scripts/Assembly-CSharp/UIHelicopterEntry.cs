@@ -56,7 +56,7 @@ public class UIHelicopterEntry : UIBaseEntry
 		{
 			type = UIMessageBox.MessageType.UseCoin,
 			count = m_price,
-			coinMessage = "Info_PurchaseConfirm_2",
+			coinMessage = "Info_PurchaseConfirm_Helicopter",
 			button1Callback = Buy
 		}, false);
 	}

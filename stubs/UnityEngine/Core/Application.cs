@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Application (Unity engine platform info). persistentDataPath is a folder that the
-// environment variable UNITY_PERSISTENT_DATA_PATH can point elsewhere (tests use a temporary one).
+// Stand-in for UnityEngine.Application (Unity engine platform info): the player of an Android phone, as the game
+// ships. persistentDataPath is a folder that the environment variable UNITY_PERSISTENT_DATA_PATH can point
+// elsewhere (tests use a temporary one).
 using System;
 using System.IO;
 
@@ -35,9 +36,9 @@ namespace UnityEngine
         public static string identifier { get { return "com.valdedor.hangline"; } }
         public static string version { get { return "1.0"; } }
         public static string unityVersion { get { return "2017.4"; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
+        public static bool isMobilePlatform { get { return true; } }
         public static bool isPlaying { get { return true; } }
         public static bool isFocused { get { return true; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }

@@ -83,7 +83,8 @@ namespace UnityEngine
             }
         }
 
-        // Tests only: forgets every object, scene and timer, as a fresh start of the player would.
+        // Tests only: forgets every object, scene and timer and the screen size set, as a fresh start of the player
+        // would.
         internal static void ResetAll()
         {
             foreach (GameObject go in GameObject.s_All.ToArray()) if (go && go.transform.parent == null) go.DestroyNow();
@@ -93,6 +94,7 @@ namespace UnityEngine
             s_OnFrameEnd = null;
             SceneManagement.SceneManager.ResetAll();
             Time.ResetAll();
+            Screen.ResetAll();
             PlayerPrefs.Reload();
         }
     }

@@ -89,7 +89,7 @@ public class SettingsScreenTests
         LevelScene level = LevelScene.Load("100101");
         level.RunStartSequence();
         // the settings button on the level's HUD
-        UIPauseSetting pause = UIRoot.CurrentSceneMenu.CreateInstance<UIPauseSetting>(UIRoot.FindNode("HUD"));
+        UIPauseSetting pause = UIRoot.FindNode("HUD").GetComponentInChildren<UIPauseSetting>();
         Transform view = pause.transform;
         GameBoot.Frames(1);
         Assert.True(view.Find("Button_Setting").gameObject.activeSelf);

@@ -124,7 +124,7 @@ public class UIRoot : MonoBehaviour
 	}
 
 	// Each scene has its own menu: Resources "UI/StartSceneMenu" for the start scene, "UI/LevelSceneMenu" for a
-	// level; when not shipped, a plain one (a level's holds the "HUD" node).
+	// level; when not shipped, a plain one (a level's holds the "HUD" node with the pause settings).
 	void CreateSceneMenu()
 	{
 		bool startScene = IsInStartScene;
@@ -138,11 +138,12 @@ public class UIRoot : MonoBehaviour
 		else
 		{
 			Transform node = AddNode(transform, menuName);
+			m_SceneMenu = node.gameObject.AddComponent<UISceneMenu>();
 			if (!startScene)
 			{
-				AddNode(node, "HUD").gameObject.AddComponent<Hud>();
+				// the HUD, with the pause settings over the climb
+				m_SceneMenu.CreateInstance<UIPauseSetting>(AddNode(node, "HUD").gameObject.AddComponent<Hud>().transform);
 			}
-			m_SceneMenu = node.gameObject.AddComponent<UISceneMenu>();
 		}
 		m_SceneMenu.transform.SetAsFirstSibling();
 		if (!startScene)

@@ -14,9 +14,11 @@ public class ShopScreenTests
         new GameObject("Map").AddComponent<MapZoneManager>(); // the start scene's map (not built by the start): the screen changes its helicopter
         P_EconomyManager.instance.AwardCredits(600);
 
-        // the map's shop button (UIGroupMapScreenButtons.ButtonStore), then the helicopter tab
+        // the map's shop button (UIGroupMapScreenButtons.ButtonStore), then the character tab and the helicopter tab
         UICollectionScreen screen = UIRoot.ShowSubMenu<UICollectionScreen>(CollectionTabPanelState.Package);
         GameBoot.Frames(1);
+        screen.TabButtonHuman(); // the skin in use is marked
+        Assert.True(screen.GetComponentsInChildren<UIHumanEntry>().Single(h => h.id == data.m_CurrentCharId).transform.Find("Image_Chosen").gameObject.activeSelf);
         screen.TabButtonHelicopter();
         UIHelicopterEntry[] helicopters = screen.GetComponentsInChildren<UIHelicopterEntry>();
         Assert.Equal(Global.HelicopterConfig.helicopters.Select(h => h.id), helicopters.Select(h => h.m_Id));
@@ -38,6 +40,19 @@ public class ShopScreenTests
         GameBoot.Start(folder);
         Assert.True(UICollectionScreen.IsEntryUnlocked(CollectionTabPanelState.Helicopter, "1001"));
         Assert.Equal("1001", P_GameManager.instance.m_GameData.m_CurrrentHelicopterId);
+    }
+
+    [Fact]
+    public void TheHelicopterThatOnlyTheSubscriptionGivesIsNotSoldForCoins()
+    {
+        GameBoot.Start();
+        UICollectionScreen screen = UIRoot.ShowSubMenu<UICollectionScreen>(CollectionTabPanelState.Helicopter);
+        GameBoot.Frames(1);
+        UIHelicopterEntry subscriptionOnly = screen.GetComponentsInChildren<UIHelicopterEntry>().Single(h => h.m_Id == "1005");
+
+        subscriptionOnly.ButtonAction(); // no coin price: not for sale, no purchase to confirm
+        Assert.Null(UIRoot.FindInChild<UIMessageBox>());
+        Assert.False(UICollectionScreen.IsEntryUnlocked(CollectionTabPanelState.Helicopter, "1005"));
     }
 
     [Fact]

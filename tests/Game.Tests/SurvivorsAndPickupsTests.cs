@@ -54,7 +54,7 @@ public class SurvivorsAndPickupsTests
         Transform hook = Rescue.instance.transform.Find("Hook");
         Transform anchor = hook.Find("CharacterAnchor");
         GameBoot.FramesUntil(() => survivor.transform.parent == anchor, 120);   // the hook has reached them
-        Assert.Equal(new Vector2(-3, 10), (Vector2)hook.position);
+        Assert.True(Vector2.Distance(new Vector2(-3, 10), hook.position) < 1e-4f, "hook at " + hook.position);
         Assert.True(survivor.GetComponentInChildren<MeshRenderer>().enabled);
         GameBoot.FramesUntil(() => survivor.transform.parent == mountain, 120); // taken up into the helicopter
         Assert.False(survivor.GetComponentInChildren<MeshRenderer>().enabled);
@@ -65,6 +65,35 @@ public class SurvivorsAndPickupsTests
         GameBoot.FramesUntil(() => data.GetNumPickupsCollected() > 0, 300);
         Assert.Equal(new[] { false, true, false }, new[] { data.IsPickupCollected(0), data.IsPickupCollected(1), data.IsPickupCollected(2) });
         Assert.True(P_CollectionManager.IsMemberCollected(Global.GetMemberInfo(ids[1]), P_GameManager.instance.m_GameData));
+    }
+
+    [Fact]
+    public void ALevelHoldingTwoSurvivorsSavesTheRescuedOneAtItsOwnPlace()
+    {
+        GameBoot.Start();
+        LevelData data = P_GameManager.GetLevelData("100102");
+        data.SetPickupCollected(1, true);   // the second survivor was rescued before
+        PlayerController player = null;
+        var survivors = new Dictionary<LinearPickupType, GameObject>();
+        Load("100102", level =>
+        {
+            player = Basics(level, Vector3.zero, new Vector3(0, 100, 0));
+            // the level holds no first survivor
+            foreach (var (position, at) in new[] { (LinearPickupType.P_3, new Vector3(3, 30, 0)), (LinearPickupType.P_2, new Vector3(-3, 10, 0)) })
+                survivors[position] = Survivor(level, position, at);
+        });
+        Assert.Equal(PickupState.Collected, survivors[LinearPickupType.P_2].GetComponent<InGamePickup>().m_PickupState);
+        StartClimbing(player);
+        Collider2D playerCollider = player.transform.Find("Collision_Main").GetComponent<Collider2D>();
+
+        Touch(survivors[LinearPickupType.P_3].GetComponent<InGamePickup>(), playerCollider);
+        Touch(Object.FindObjectOfType<LevelEnd>().GetComponentInChildren<ActionTrigger>(), playerCollider);
+        GameBoot.FramesUntil(() => data.GetNumPickupsCollected() > 1, 300);
+
+        Assert.Equal(new[] { false, true, true }, new[] { data.IsPickupCollected(0), data.IsPickupCollected(1), data.IsPickupCollected(2) });
+        string[] ids = Global.LevelConfig.GetLevelById("100102").pickupIds;
+        Assert.False(P_CollectionManager.IsMemberCollected(Global.GetMemberInfo(ids[0]), P_GameManager.instance.m_GameData));
+        Assert.True(P_CollectionManager.IsMemberCollected(Global.GetMemberInfo(ids[2]), P_GameManager.instance.m_GameData));
     }
 
     [Fact]

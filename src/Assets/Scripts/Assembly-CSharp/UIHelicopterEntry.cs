@@ -47,7 +47,7 @@ public class UIHelicopterEntry : UIBaseEntry
 			return;
 		}
 
-		if (!P_EconomyManager.instance.HasEnoughCredits(m_price))
+		if (m_price <= 0 || !P_EconomyManager.instance.HasEnoughCredits(m_price)) // no coin price: not for sale
 		{
 			return;
 		}

@@ -65,9 +65,9 @@ public class UIHumanEntry : UIBaseEntry
 		SetIconActive(false);
 	}
 
-	// Shows or hides the chosen mark.
+	// Shows or hides the chosen mark; the skin in use keeps it.
 	public void SetIconActive(bool active)
 	{
-		m_ChosenIcon.SetActive(active);
+		m_ChosenIcon.SetActive(active || m_know && id == P_GameManager.instance.m_GameData.m_CurrentCharId);
 	}
 }

@@ -103,7 +103,7 @@ public class PickupAssetManager : MonoBehaviour
             InGamePickup item = m_pickups[i];
             if (item != null)
             {
-                item.SetPickupState(GetPickupStateByIndex(i));
+                item.SetPickupState(GetPickupStateByIndex((int)item.GetComponent<PickupLinear>().GetPickupType()));
             }
         }
     }
@@ -251,7 +251,7 @@ public class PickupAssetManager : MonoBehaviour
                     id = m_config.pickupIds[indexForId];
                 }
 
-                PickupState pickupState = GetPickupStateByIndex(i);
+                PickupState pickupState = GetPickupStateByIndex(indexForId);
                 if (pickupLinear != null)
                 {
                     InGamePickup inGamePickup = pickupLinear.gameObject.AddComponent<InGamePickup>();

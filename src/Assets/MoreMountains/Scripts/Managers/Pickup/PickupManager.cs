@@ -36,14 +36,22 @@ public class PickupManager
 	}
 
 	/// <summary>
-	/// The pickups of the level in pickup order (the index is the level data's pickup index).
+	/// The pickups of the level by place (the index is the level data's pickup index; null where the level holds none).
 	/// </summary>
 	public InGamePickup[] m_LevelPickups
 	{
 		get
 		{
+			InGamePickup[] levelPickups = new InGamePickup[3];
 			List<InGamePickup> pickups = PickupAssetManager.InGamePickups;
-			return pickups != null ? pickups.ToArray() : new InGamePickup[0];
+			if (pickups != null)
+			{
+				foreach (InGamePickup pickup in pickups)
+				{
+					levelPickups[(int)pickup.GetComponent<PickupLinear>().GetPickupType()] = pickup;
+				}
+			}
+			return levelPickups;
 		}
 	}
 

@@ -434,6 +434,7 @@ public class UIGameOver : UIGroupSubMenu
 				P_GameManager.instance.m_GameData.m_NumPermanentPickupsCollected += numPicksupPreviousCollected;
 				for (int i = 0; i < PickupManager.instance.m_LevelPickups.Length; ++i)
 				{
+					if (PickupManager.instance.m_LevelPickups[i] == null) continue; // no survivor at this place
 					bool collected = PickupManager.instance.m_LevelPickups[i].m_PickupState == PickupState.Collected ? true : false;
 					m_currentLevelData.SetPickupCollected(i, collected);
 				}
@@ -455,7 +456,7 @@ public class UIGameOver : UIGroupSubMenu
 		{
 			AnalyticsEvent_CompletedLevel(m_currentLevelData, numPicksUpDiffCollected, numPicksupPreviousCollected);
 			LevelData nextLevel = m_currentLevelData.GetNextLevelData();
-			if (nextLevel == null && m_currentLevelData.m_NumTimesCompletedLevel == 0)
+			if (nextLevel == null && m_currentLevelData.m_NumTimesCompletedLevel == 1)
 			{
 				AnalyticsEvent_ZoneComplete(m_currentLevelData);
 			}

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -136,5 +138,108 @@ public class TutorialGuideTests
         Assert.True(tutorial.HasAnalyticsData("3"));
         Assert.Null(tutorial.GetComponent<TutorialItem3>());
         Assert.False(mask.raycastTarget);
+    }
+
+    [Fact]
+    public void ANewPlayerGoesThroughTheForcedGuideFromTheFirstNewsToTheRadarLevelsEndTappingWhatTheGuidePointsAt()
+    {
+        GameBoot.Start();
+        GameData data = P_GameManager.instance.m_GameData;
+        TutorialManager tutorial = TutorialManager.Instance;
+        UnderThePointer.Tapper pointer = UIRoot.Instance.gameObject.AddComponent<UnderThePointer.Tapper>();
+        Transform panel = UIRoot.Instance.transform.Find("UICommon/UITutorialPanel");
+        Image mask = panel.Find("Mask").GetComponent<Image>();
+
+        // once the guide's overlay is up with its hole over the object of the key, the player taps there
+        System.Action<string> tapGuided = key =>
+        {
+            GameBoot.FramesUntil(() => mask.raycastTarget, 600);
+            GameObject target = tutorial.GetTutorialObject(key).gameObject;
+            Assert.True(Vector3.Distance(target.transform.position, mask.transform.position) < 0.01f, key);
+            UnderThePointer.Tap(pointer, mask.gameObject, panel.gameObject, target);
+            Assert.False(mask.raycastTarget, key);
+        };
+        // a level's scene, built when the game loads it (with the event system a scene holds for its UI); its end
+        // reached after the first grapple (the tap's ray hit and the end flag's trigger, as the engine sends them)
+        System.Func<string, LevelScene> builtWhenLoaded = id =>
+            LevelScene.WhenLoaded(id, s => LevelScene.Node("EventSystem", s.Root).AddComponent<EventSystem>());
+        System.Action<LevelScene, string> loaded = (scene, id) =>
+        {
+            GameBoot.FramesUntil(() => scene.Manager != null, 300);
+            Assert.Equal("Level_" + id, SceneManager.GetActiveScene().name);
+        };
+        System.Action<LevelScene> climbToTheEnd = scene =>
+        {
+            scene.ShootGrappleAt(scene.Player.transform.position + new Vector3(0, 20, 0));
+            GameBoot.FramesUntil(() => scene.Grapple.m_GrappleAttached, 60);
+            scene.Enter(scene.EndTrigger);
+        };
+        System.Func<StartSceneMap> backOnTheMap = () =>
+        {
+            GameBoot.FramesUntil(() => UIRoot.IsInStartScene && !UIRoot.IsInLoading, 300);
+            return StartSceneMap.Build(); // the start scene holds the map again; when it is ready the next step runs
+        };
+
+        // 1: the finger on the first news' go button; 2: the map flies to zone 1001 and selects 100101
+        StartSceneMap.Build();
+        Assert.Equal(1, tutorial.CurrentStepId);
+        GameBoot.FramesUntil(() => panel.Find("Tap").gameObject.activeSelf, 90);
+        GameObject go = tutorial.GetTutorialObject("newspaper").gameObject;
+        UnderThePointer.Tap(pointer, panel.Find("ClickMask").gameObject, panel.gameObject, mask.gameObject, go);
+        Assert.Equal(2, tutorial.CurrentStepId);
+        LevelScene level = builtWhenLoaded("100101");
+        GameBoot.FramesUntil(() => tutorial.CurrentStepId == 3, 300);
+        Assert.Equal("100101", MapZoneManager.instance.m_currentSelectedLevel);
+
+        // 3: the game loads 100101; past the how-to-climb dialog, up to the end and the guided next button
+        loaded(level, "100101");
+        level.RunStartSequence();
+        Transform dialog = UIRoot.Instance.transform.Find("UICommon/UIDialogPanel");
+        GameBoot.FramesUntil(() => dialog.gameObject.activeSelf, 60);
+        UnderThePointer.Tap(dialog.Find("Dialog/Button_Continue"));
+        climbToTheEnd(level);
+        tapGuided("over_next");
+        Assert.Equal(LevelStatus.Completed, data.GetLevelData("100101").m_Status);
+
+        // 4: the guided play button loads the next level, 100102; 5: its new area banner, then the next button
+        backOnTheMap();
+        Assert.Equal(4, tutorial.CurrentStepId);
+        level = builtWhenLoaded("100102");
+        tapGuided("main_play");
+        Assert.Equal(5, tutorial.CurrentStepId);
+        loaded(level, "100102");
+        level.RunStartSequence();
+        climbToTheEnd(level);
+        tapGuided("Banner_NewArea");
+        UnderThePointer.Tap(tutorial.GetTutorialObject("over_next").transform); // no guide over it
+
+        // 6: 100103 unlocked with coins, confirmed in the message box; 7: the guided play button loads it
+        StartSceneMap map = backOnTheMap();
+        Assert.Equal(6, tutorial.CurrentStepId);
+        int coins = data.m_NumCredits;
+        tapGuided("main_unlock");
+        Assert.Equal("100103", map.Manager.m_currentSelectedLevel);
+        tapGuided("Confirm");
+        Assert.Equal(coins - Global.LevelConfig.GetLevelById("100103").requireCoinCount, data.m_NumCredits);
+        Assert.Equal(LevelStatus.Playable, data.GetLevelData("100103").m_Status);
+        Assert.Equal(7, tutorial.CurrentStepId);
+        level = builtWhenLoaded("100103");
+        tapGuided("main_play");
+        Assert.Equal(8, tutorial.CurrentStepId);
+        loaded(level, "100103");
+
+        // 8: after the intro the gadget choice screen: the Radar slot (the one Radar step 8 gave), then its play
+        // button; up to the end and the guided next button, which ends the forced guide
+        level.TapToStartIntro();
+        tapGuided("Radar");
+        tapGuided("gadget_play");
+        Assert.Equal(new[] { GadgetType.Radar }, P_GadgetManager.Instance.GetEquipedGadgetList().Select(g => g.Type));
+        GameBoot.FramesUntil(() => level.Manager.m_GameState == GameState.ReadyToStart, 60);
+        climbToTheEnd(level);
+        tapGuided("over_next");
+        GameBoot.Frames(1);
+        Assert.Null(tutorial.GetComponent<TutorialBase>());
+        Assert.True(tutorial.IsForceGuideEnd());
+        Assert.StartsWith("{\"m_FinishedSteps\":[1,2,3,4,5,6,7,8]", PlayerPrefs.GetString("tutorial_save_data"));
     }
 }

@@ -81,4 +81,31 @@ public class ShopScreenTests
         Assert.Equal(3000, data.m_NumCredits);
         Assert.Equal(1, data.m_NumPurchasesMade);
     }
+
+    [Fact]
+    public void TheShopsMapButtonGivesTheMapBackItsLevelButtons()
+    {
+        StartSceneMap.PlayerBackFromLevel1_2(0);
+        StartSceneMap map = StartSceneMap.Build();
+        UILevelInfo info = UIRoot.FindInChild<UILevelInfo>();
+        GameObject launcher = map.Menu.transform.Find("UILevelLauncher").gameObject;
+        GameBoot.FramesUntil(() => map.Manager.m_currentSelectedLevel == "100103", 10);
+
+        UnderThePointer.Tap(map.Menu.transform.Find("UIGroupMapScreenButtons/Button_Shop"));
+        UICollectionScreen screen = UIRoot.FindInChild<UICollectionScreen>();
+        Assert.True(screen.m_GroupActive);
+        Assert.False(launcher.activeSelf);
+        UnderThePointer.Tap(screen.transform.Find("Button_Map"));
+
+        UnderThePointer.Tap(map.LevelButton("100101").transform.Find("Selector/Button_Select"));
+        Assert.Equal("100101", map.Manager.m_currentSelectedLevel);
+        Assert.True(launcher.activeSelf);
+        Assert.True(info.transform.Find("Play").gameObject.activeInHierarchy);
+
+        // a screen that closes itself as it opens (its event is off) leaves the map as it was
+        UIRoot.ShowSubMenu<UISpringEvent>();
+        GameBoot.Frames(2);
+        Assert.False(UIRoot.FindInChild<UISpringEvent>().gameObject.activeSelf);
+        Assert.True(launcher.activeSelf);
+    }
 }

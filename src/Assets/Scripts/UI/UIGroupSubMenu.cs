@@ -24,6 +24,16 @@ public class UIGroupSubMenu : UIGroup
 		}
 	}
 
+	// Switching itself off closes it (UISceneMenu.OnSubMenuHidden).
+	public override void SetActiveState(bool switchOn)
+	{
+		base.SetActiveState(switchOn);
+		if (!switchOn && m_SceneMenu != null)
+		{
+			m_SceneMenu.OnSubMenuHidden(this);
+		}
+	}
+
 	protected virtual void OnPreSubMenuClose()
 	{
 	}

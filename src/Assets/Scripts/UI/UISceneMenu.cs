@@ -4,7 +4,8 @@ using UnityEngine;
 
 // The UI of the current scene, under UIRoot (UIRoot.CurrentSceneMenu). It creates the scene's UI pieces from their
 // prefabs (CreateInstance) and keeps the stack of open sub menus: ShowSubMenu pushes one (reusing the cached
-// instance of its type), closing pops it, and GlobalEvents.OnSubMenuCleard is raised when the stack empties.
+// instance of its type), closing it (or its switching itself off) pops it, and GlobalEvents.OnSubMenuCleard is raised
+// when the stack empties.
 public class UISceneMenu : MonoBehaviour
 {
 	// UI prefabs are looked up in Resources under this folder, by the name of their component's type.
@@ -18,6 +19,8 @@ public class UISceneMenu : MonoBehaviour
 
 	readonly List<OpenSubMenu> m_SubMenuStack = new List<OpenSubMenu>();
 	readonly Dictionary<Type, UIGroupSubMenu> m_SubMenuCache = new Dictionary<Type, UIGroupSubMenu>();
+	// True while this menu hides a sub menu itself, so that the hide is not taken for the sub menu closing itself.
+	bool m_Switching;
 
 	public bool HasAnyMenu
 	{
@@ -80,7 +83,9 @@ public class UISceneMenu : MonoBehaviour
 		bool hidPrevious = false;
 		if (hideCurrent && current != null && current.menu.m_GroupActive)
 		{
+			m_Switching = true;
 			current.menu.SetActiveState(false);
+			m_Switching = false;
 			hidPrevious = true;
 		}
 		m_SubMenuStack.Add(new OpenSubMenu { menu = menu, hidPrevious = hidPrevious });
@@ -88,6 +93,11 @@ public class UISceneMenu : MonoBehaviour
 		menu.transform.SetAsLastSibling();
 		menu.SetActiveState(true);
 		menu.CallInitSubMenu(param);
+		if (!m_SubMenuStack.Exists(open => open.menu == menu))
+		{
+			// It closed itself while it was being shown.
+			return menu;
+		}
 
 		GlobalEvents.OnSubMenuShown(menu);
 		return menu;
@@ -97,8 +107,24 @@ public class UISceneMenu : MonoBehaviour
 	internal void CloseSubMenu(UIGroupSubMenu menu)
 	{
 		menu.CallOnPreSubMenuClose();
+		m_Switching = true;
 		menu.SetActiveState(false);
+		m_Switching = false;
+		LeaveStack(menu);
+	}
 
+	// A sub menu on the stack that switched itself off is closed: it leaves the stack as ButtonClose would.
+	internal void OnSubMenuHidden(UIGroupSubMenu menu)
+	{
+		if (!m_Switching && m_SubMenuStack.Exists(open => open.menu == menu))
+		{
+			menu.CallOnPreSubMenuClose();
+			LeaveStack(menu);
+		}
+	}
+
+	void LeaveStack(UIGroupSubMenu menu)
+	{
 		int index = m_SubMenuStack.FindIndex(open => open.menu == menu);
 		if (index < 0)
 		{

@@ -66,6 +66,18 @@ public class SettingsScreenTests
         Assert.True(OptimizeManager.PowerSavingMode);
         Assert.True(Shown(view, "Button_BatterySaving/Icon"));
 
+        // credits and about us open over the settings with their title, and their back button returns to them
+        foreach (string button in new[] { "Button_Credits", "Button_AboutUs" })
+        {
+            UnderThePointer.Tap(view.Find(button));
+            Transform page = view.parent.GetChild(view.parent.childCount - 1); // opened on top
+            Assert.True(page.gameObject.activeSelf && screen.gameObject.activeSelf);
+            Assert.Equal(button == "Button_Credits" ? "Credits" : "About us", page.Find("Text_Title").GetComponent<Text>().text);
+            UnderThePointer.Tap(page.Find("Button_Back"));
+            Assert.False(page.gameObject.activeSelf);
+            Assert.True(screen.gameObject.activeSelf);
+        }
+
         // the language button opens the language screen over the settings; a language there changes the game's
         // language and closes the menus
         string changedTo = null;

@@ -201,9 +201,26 @@ public class TutorialGuideTests
         tapGuided("over_next");
         Assert.Equal(LevelStatus.Completed, data.GetLevelData("100101").m_Status);
 
-        // 4: the guided play button loads the next level, 100102; 5: its new area banner, then the next button
+        // 4: the guided play button loads the next level, 100102; a fall out of it, and with no ad the fail screen's
+        // map button takes the player back to step 4
         backOnTheMap();
         Assert.Equal(4, tutorial.CurrentStepId);
+        level = builtWhenLoaded("100102");
+        tapGuided("main_play");
+        Assert.Equal(5, tutorial.CurrentStepId);
+        loaded(level, "100102");
+        level.RunStartSequence();
+        level.ShootGrappleAt(level.Player.transform.position + new Vector3(0, 20, 0));
+        GameBoot.FramesUntil(() => level.Grapple.m_GrappleAttached, 60);
+        level.Exit(level.Bounds);
+        Transform toTheMap = UIRoot.FindInChild<UIGameOver>().transform.Find("ControlEndless/Button_Map");
+        GameBoot.FramesUntil(() => toTheMap.gameObject.activeInHierarchy, 600);
+        Assert.Same(toTheMap.gameObject, tutorial.GetTutorialObject("over_next").gameObject);
+        UnderThePointer.Tap(toTheMap);
+        backOnTheMap();
+        Assert.Equal(4, tutorial.CurrentStepId);
+
+        // 4 again, then 5: the new area banner, then the next button
         level = builtWhenLoaded("100102");
         tapGuided("main_play");
         Assert.Equal(5, tutorial.CurrentStepId);

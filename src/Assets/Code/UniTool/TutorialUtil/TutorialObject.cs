@@ -1,17 +1,19 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 /// <summary>
 /// Marks a UI element that the tutorial steps point at, under one or more keys ("main_play", "over_next",
 /// "Radar"...). Elements placed in prefabs register themselves when they wake; elements added at run time
-/// register once their keys are set (RegistObject). TutorialManager.GetTutorialObject(key) finds them.
+/// register once their keys are set (RegistObject). TutorialManager.GetTutorialObject(key) finds them; where several
+/// carry a key (the end screen's two button groups, every banner), the one on screen.
 /// </summary>
 public class TutorialObject : MonoBehaviour
 {
 	public string[] m_TutorialIndexs = new string[0];
 
-	private static readonly Dictionary<string, TutorialObject> s_Objects = new Dictionary<string, TutorialObject>();
+	private static readonly Dictionary<string, List<TutorialObject>> s_Objects = new Dictionary<string, List<TutorialObject>>();
 
 	void Awake()
 	{
@@ -22,22 +24,28 @@ public class TutorialObject : MonoBehaviour
 	{
 		foreach (string key in m_TutorialIndexs)
 		{
-			TutorialObject registered;
-			if (s_Objects.TryGetValue(key, out registered) && registered == this)
+			List<TutorialObject> registered;
+			if (s_Objects.TryGetValue(key, out registered))
 			{
-				s_Objects.Remove(key);
+				registered.Remove(this);
 			}
 		}
 	}
 
 	/// <summary>
-	/// Registers this element under each of its keys; the last one registered under a key is the one found.
+	/// Registers this element under each of its keys, as the last one registered under them.
 	/// </summary>
 	public void RegistObject()
 	{
 		foreach (string key in m_TutorialIndexs)
 		{
-			s_Objects[key] = this;
+			List<TutorialObject> registered;
+			if (!s_Objects.TryGetValue(key, out registered))
+			{
+				registered = s_Objects[key] = new List<TutorialObject>();
+			}
+			registered.Remove(this);
+			registered.Add(this);
 		}
 	}
 
@@ -52,15 +60,18 @@ public class TutorialObject : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The element registered under the key, or null if there is none (or it has been destroyed).
+	/// The element registered last under the key among those on screen, else the one registered last, or null if
+	/// there is none (or they have been destroyed).
 	/// </summary>
 	internal static TutorialObject Find(string key)
 	{
-		TutorialObject found;
-		if (s_Objects.TryGetValue(key, out found) && found != null)
+		List<TutorialObject> registered;
+		if (!s_Objects.TryGetValue(key, out registered))
 		{
-			return found;
+			return null;
 		}
-		return null;
+		registered.RemoveAll(found => found == null);
+		TutorialObject shown = registered.FindLast(found => found.gameObject.activeInHierarchy);
+		return shown != null ? shown : registered.LastOrDefault();
 	}
 }

@@ -81,8 +81,12 @@ public class LevelEndTests
         Assert.Equal("5", failMenu.transform.Find("Content/Countdown/Text").GetComponent<Text>().text);
         Assert.Equal(1, level.Manager.m_NumRecoveriesOfferedThisLevel);
 
-        failMenu.Resurrect(); // the resurrect button; the ad (5 s) is watched
+        failMenu.Resurrect(); // the resurrect button; the ad (5 s) is watched, the fake advert counting down meanwhile
+        GameObject fakeAdvert = UIRoot.FindInChild<FakeAdvert>().gameObject;
+        Text countdown = fakeAdvert.transform.Find("Text_Countdown").GetComponent<Text>();
+        GameBoot.FramesUntil(() => fakeAdvert.activeSelf && countdown.text == "1", 400);
         GameBoot.FramesUntil(() => level.Manager.m_GameState == GameState.ReadyToStart, 400);
+        Assert.False(fakeAdvert.activeSelf);
         Assert.False(failMenu.m_GroupActive);
         Assert.True(level.Manager.m_didAdResurrected);
         Assert.Equal(1, level.Manager.m_NumRecoveriesTakenThisLevel);

@@ -16,5 +16,16 @@ public class StartTests
         Assert.NotNull(UIRoot.Instance);
         Assert.NotNull(Rescue.instance);
         Assert.NotNull(TutorialManager.Instance);
+
+        // the fake advert and the ad warning are hidden, yet the warning still hears P_AdManager
+        Transform common = UIRoot.Instance.transform.Find("UICommon");
+        Assert.False(common.Find("FakeAdvert").gameObject.activeSelf);
+        Transform warning = common.Find("UIWarningMessage");
+        Assert.False(warning.gameObject.activeSelf);
+        P_AdManager.instance.SendEventWarningMessageRequested("No ad");
+        Assert.True(warning.gameObject.activeSelf);
+        Assert.Equal("No ad", warning.Find("Text_WarningMessage").GetComponent<UnityEngine.UI.Text>().text);
+        UnderThePointer.Tap(warning.Find("Button_Continue"));
+        Assert.False(warning.gameObject.activeSelf);
     }
 }

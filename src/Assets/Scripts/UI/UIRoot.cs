@@ -111,6 +111,21 @@ public class UIRoot : MonoBehaviour
 		s_Instance = this;
 		SceneManager.sceneLoaded += HandleEventSceneLoaded;
 		CreateSceneMenu();
+		StartCoroutine(CR_HideAdViews());
+	}
+
+	// The fake advert and the ad warning in UICommon ship awake, so that they hear P_AdManager (they listen from
+	// their Awake and Start); once they have started they are hidden until it asks for them.
+	IEnumerator CR_HideAdViews()
+	{
+		yield return null;
+		foreach (UIGroup view in new UIGroup[] { GetComponentInChildren<FakeAdvert>(), GetComponentInChildren<UIWarningMessage>() })
+		{
+			if (view != null)
+			{
+				view.SetActiveState(false);
+			}
+		}
 	}
 
 	void OnDestroy()

@@ -239,7 +239,7 @@ public class Animal : LivingThing {
 
     public void AllowAnimalToMakeIdleSounds(bool allow)
     {
-        m_AllowedToMakeIdleSounds = true;
+        m_AllowedToMakeIdleSounds = allow;
     }
 
     // Function tests if we have idled for a certain amount of time then plays a sound. Called in update

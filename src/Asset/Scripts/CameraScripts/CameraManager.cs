@@ -298,7 +298,7 @@ public class CameraManager : MonoBehaviour
 				Quaternion targetRotation = Quaternion.LookRotation(distOfRotLookDir);
 
 				Quaternion rotationChosenThisFrame = Quaternion.Slerp(m_BaseCameraRotationLastFrame, targetRotation, Time.deltaTime * m_DeathSequencePlayerRotationTrackingRate);
-				ApplyAdditionalRotation(rotationChosenThisFrame);
+				ApplyAdditionalRotation(Quaternion.Inverse(Quaternion.Euler(m_OriginalCameraRotation)) * rotationChosenThisFrame);
 				m_BaseCameraRotationLastFrame = rotationChosenThisFrame;
 				positionToTrack = m_PositionTrackedLastFrame;   //Continue tracking cam on player's death
 

@@ -29,6 +29,8 @@ public class CameraShaker : MonoBehaviour
         public bool m_IsShakeRunning = false;
         [HideInInspector]
         public bool m_ContinueShaking = false;
+        [System.NonSerialized]
+        public int m_ShakeId = 0;
         public ShakeType m_ShakeType;
         public bool m_ShakePosition;
         public bool m_UseOnlyPositiveValuesForPosition;
@@ -137,6 +139,7 @@ public class CameraShaker : MonoBehaviour
 
         camShake.m_IsShakeRunning = true;
         camShake.m_ContinueShaking = true;
+        int shakeId = ++camShake.m_ShakeId;
 
         float startTime = Time.time;
         float timeSinceShakeStarted = 0;
@@ -199,7 +202,11 @@ public class CameraShaker : MonoBehaviour
             timeSinceShakeStarted = Time.time - startTime;
 
             if (timeSinceShakeStarted > camShake.m_Duration)
+            {
+                if (shakeId != camShake.m_ShakeId)
+                    yield break;
                 camShake.m_ContinueShaking = false;
+            }
         }
 
         camShake.m_IsShakeRunning = false;

@@ -25,6 +25,9 @@ public class AssetBundleConfigItem
         if (Exists(name))
             return false;
 
+        if (assets == null)
+            assets = new List<string>();
+
         assets.Add(name);
         return true;
     }

@@ -27,6 +27,9 @@ public class CollectionConfig
 
     public CollectionConfigItem FindItemById(string id)
     {
+        if (collections == null)
+            return null;
+
         foreach (CollectionConfigItem c in collections)
         {
             if (c.m_id.Equals(id))

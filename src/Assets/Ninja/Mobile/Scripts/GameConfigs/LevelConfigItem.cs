@@ -131,14 +131,14 @@ public class LevelElementsCounter
 
     public void AddCounter(LevelElementsCounter e)
     {
-        this.countOfCollaspingSnow = e.countOfCollaspingSnow;
-        this.countOfWaterfall = e.countOfWaterfall;
-        this.countOfRock = e.countOfRock;
-        this.countOfGoat = e.countOfGoat;
-        this.countOfMountaincat = e.countOfMountaincat;
-        this.countOfStalactite = e.countOfStalactite;
-        this.countOfLavapatch = e.countOfLavapatch;
-        this.countOfDynamite = e.countOfDynamite;
+        this.countOfCollaspingSnow += e.countOfCollaspingSnow;
+        this.countOfWaterfall += e.countOfWaterfall;
+        this.countOfRock += e.countOfRock;
+        this.countOfGoat += e.countOfGoat;
+        this.countOfMountaincat += e.countOfMountaincat;
+        this.countOfStalactite += e.countOfStalactite;
+        this.countOfLavapatch += e.countOfLavapatch;
+        this.countOfDynamite += e.countOfDynamite;
     }
 }
 

@@ -35,5 +35,16 @@ public class CoinCounterTests
         GameBoot.FramesUntil(() => count.text != "45", 30);
         Assert.InRange(int.Parse(count.text), 31, 44);
         GameBoot.FramesUntil(() => count.text == "30", 30);
+
+        // awarded while the top bar is away, the next award counts on from the balance it was shown
+        UITopDisplay top = UIRoot.FindInChild<UITopDisplay>();
+        top.CloseTop();
+        P_EconomyManager.instance.AwardCredits(20);
+        Assert.Equal("50", count.text);
+        top.ShowTop();
+        P_EconomyManager.instance.AwardCredits(10);
+        GameBoot.FramesUntil(() => change.enabled, 5);
+        Assert.Equal(I2.Loc.ScriptLocalization.Hud_PlusSymbolForGainingCredits + "10", change.text);
+        GameBoot.FramesUntil(() => count.text == "60", 30);
     }
 }

@@ -135,6 +135,7 @@ public class CreditsDisplay : UIGroup
         {
             // Obj isn't active, don't do a fancy xfer anim, just update text.
             m_TextNumCredits.text = newCreditsValue.ToString();
+            m_NumCreditsOnLastUpdate = newCreditsValue;
             m_TextCreditsBeingProcessed.enabled = false;
         }
     }

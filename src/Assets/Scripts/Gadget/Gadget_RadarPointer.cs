@@ -264,7 +264,7 @@ public class Gadget_RadarPointer : GadgetBase
 				Vector3 dir = m_target.transform.position - m_pointer.transform.position;
 				dir.z = 0;
 
-				 Vector3 vec1 = Vector3.Normalize(dir);
+				 Vector3 vec1 = m_pointer.transform.position + dir;
 				 Camera c = UIRoot.CurrentCamera;
 
 				Vector2 vet = Vector2.zero;
@@ -285,12 +285,12 @@ public class Gadget_RadarPointer : GadgetBase
 						if (vet.x / m_ScreenX >= vet.y / m_ScreenY)
 						{
 							vecOut.x = m_ScreenX;
-							vecOut.y = (m_ScreenX - vet.x) / vet.x * vet.y;
+							vecOut.y = m_ScreenX / vet.x * vet.y;
 						}
 						else
 						{
 							vecOut.y = m_ScreenY;
-							vecOut.x = (m_ScreenY - vet.y) / vet.y * vet.x;
+							vecOut.x = m_ScreenY / vet.y * vet.x;
 						}
 					}
 					else
@@ -298,12 +298,12 @@ public class Gadget_RadarPointer : GadgetBase
 						if (vet.x / m_ScreenX >= vet.y / -m_ScreenY)
 						{
 							vecOut.x = m_ScreenX;
-							vecOut.y = (m_ScreenX - vet.x) / vet.x * vet.y;
+							vecOut.y = m_ScreenX / vet.x * vet.y;
 						}
 						else
 						{
 							vecOut.y = -m_ScreenY;
-							vecOut.x = (-m_ScreenY - vet.y) / vet.y * vet.x;
+							vecOut.x = -m_ScreenY / vet.y * vet.x;
 						}
 					}
 				}
@@ -314,12 +314,12 @@ public class Gadget_RadarPointer : GadgetBase
 						if (vet.x / -m_ScreenX >= vet.y / m_ScreenY)
 						{
 							vecOut.x = -m_ScreenX;
-							vecOut.y = (-m_ScreenX - vet.x) / vet.x * vet.y;
+							vecOut.y = -m_ScreenX / vet.x * vet.y;
 						}
 						else
 						{
 							vecOut.y = m_ScreenY;
-							vecOut.x = (m_ScreenY - vet.y) / vet.y * vet.x;
+							vecOut.x = m_ScreenY / vet.y * vet.x;
 						}
 					}
 					else
@@ -327,12 +327,12 @@ public class Gadget_RadarPointer : GadgetBase
 						if (vet.x / -m_ScreenX >= vet.y / -m_ScreenY)
 						{
 							vecOut.x = -m_ScreenX;
-							vecOut.y = (-m_ScreenX - vet.x) / vet.x * vet.y;
+							vecOut.y = -m_ScreenX / vet.x * vet.y;
 						}
 						else
 						{
 							vecOut.y = -m_ScreenY;
-							vecOut.x = (-m_ScreenY - vet.y) / vet.y * vet.x;
+							vecOut.x = -m_ScreenY / vet.y * vet.x;
 						}
 					}
 				}

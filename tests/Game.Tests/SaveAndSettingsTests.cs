@@ -32,6 +32,21 @@ public class SaveAndSettingsTests
     }
 
     [Fact]
+    public void ASaveCutShortStartsTheGameOnFreshData()
+    {
+        string folder = GameBoot.Start();
+        P_EconomyManager.instance.AwardCredits(250);
+        SaveAndWait();
+        string save = Path.Combine(folder, "SaveData.dat");
+        byte[] bytes = File.ReadAllBytes(save);
+        File.WriteAllBytes(save, bytes[..(bytes.Length / 2)]);
+
+        GameBoot.Start(folder);
+        Assert.True(P_GameManager.instance.m_FreshStart);
+        Assert.Equal(0, P_GameManager.instance.m_GameData.m_NumCredits);
+    }
+
+    [Fact]
     public void SettingsAreKeptAcrossARestart()
     {
         string folder = GameBoot.Start();

@@ -248,8 +248,8 @@ public class P_GameManager : MonoBehaviour
       SetPowerSavingMode(true);
     }
 
-    m_LanguageCode = Util.GetPrefOrCreateIfNotExist("Language", LocalizationManager.CurrentLanguageCode);
-    SetLanguage(m_LanguageCode);
+    string savedLanguageCode = Util.GetPrefOrCreateIfNotExist("Language", LocalizationManager.CurrentLanguageCode);
+    SetLanguage(savedLanguageCode);
     Debug.Log("Current language using for player prefs and game is: " + LocalizationManager.CurrentLanguageCode);
 
     m_VolumeSound = Util.GetPrefOrCreateIfNotExist("SoundVolume", 1f);
@@ -501,7 +501,15 @@ public class P_GameManager : MonoBehaviour
 
       FileStream file = File.Open(m_MainSaveDataFileName, FileMode.Open);
       yield return null;
-      m_GameDataSaveable = (GameDataSaveable)bf.Deserialize(file);
+      try
+      {
+        m_GameDataSaveable = (GameDataSaveable)bf.Deserialize(file);
+      }
+      catch (System.Exception e)
+      {
+        Debug.LogWarning("Unable to deserialize save file: " + e.Message);
+        m_GameDataSaveable = null;
+      }
 
       file.Close();
       yield return null;

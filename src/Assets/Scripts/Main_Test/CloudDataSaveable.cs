@@ -45,7 +45,15 @@ public static class CloudDataSaveable
 		BinaryFormatter bf = new BinaryFormatter();
 		using (FileStream file = File.Open(path, FileMode.Open))
 		{
-			return bf.Deserialize(file) as GameDataSaveable;
+			try
+			{
+				return bf.Deserialize(file) as GameDataSaveable;
+			}
+			catch (System.Exception e)
+			{
+				Debug.LogWarning("Unable to deserialize save file: " + e.Message);
+				return null;
+			}
 		}
 	}
 

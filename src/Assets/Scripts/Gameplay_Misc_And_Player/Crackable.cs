@@ -208,7 +208,7 @@ public class Crackable : SceneObject, ITriggerable
 
                     if (validTriangleIndex < 0)
                     {
-                        m_ContinueCracking = false;
+                        break;
                     }
                     else
                     {

@@ -49,9 +49,11 @@ public class PickupAssetManager : MonoBehaviour
         if (P_GameManager.instance.m_GameData == null)
         {
             Debug.LogFormat("<color=red>===> Can't find GameData !!!</color>");
-            return;
         }
-        m_levelData = P_GameManager.instance.m_GameData.GetLevelData(m_curLevelId);
+        else
+        {
+            m_levelData = P_GameManager.instance.m_GameData.GetLevelData(m_curLevelId);
+        }
         if (P_GameManager.instance.m_GameData != null)
         {
             InitAllAssets();
@@ -72,6 +74,7 @@ public class PickupAssetManager : MonoBehaviour
     private void OnGameDataReady()
     {
         P_GameManager.OnGameDataInitialised -= OnGameDataReady;
+        m_levelData = P_GameManager.instance.m_GameData.GetLevelData(m_curLevelId);
         InitAllAssets();
     }
     void OnFinishedSpawningRegisteredSpawners()

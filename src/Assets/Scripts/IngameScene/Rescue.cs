@@ -42,6 +42,7 @@ public class Rescue : MonoBehaviour
     private Transform m_pickup, m_BackupOfPickupsParent;
     private Vector3 m_PickupBackupOfPosition;
     private Quaternion m_PickupBackupOfRotation;
+    private int m_RescueId;
 
     [SerializeField] private AnimationCurve m_LineYPosOverTime_Drop = default;
 
@@ -146,7 +147,7 @@ public class Rescue : MonoBehaviour
 		float offsetx = rand3 < 0.5f ? rand1 : rand2;
 
 		m_origin = new Vector3(m_camera.position.x + offsetx, m_camera.position.y + m_height_line, m_LineSafeOffsetZ);
-        m_target = new Vector3(targetPostion.x, targetPostion.y, m_LineSafeOffsetZ) * m_FractionAlongLineThatWeGrabPickup;
+        m_target = m_origin + (new Vector3(targetPostion.x, targetPostion.y, m_LineSafeOffsetZ) - m_origin) * m_FractionAlongLineThatWeGrabPickup;
         Vector3 shake = m_origin + ((m_target - m_origin) * m_ImpactExtensionFactor);
         m_shakepos = new Vector3(shake.x, shake.y, m_LineSafeOffsetZ);
         m_HelicopterHookTransform.up = m_origin - m_target;
@@ -174,6 +175,7 @@ public class Rescue : MonoBehaviour
         }
         m_pickup = pickup.transform;
         m_SoundEventHeliFly = SoundManager.Instance.PlayEvent(SFXLib.FX.HeliFlying, transform, 0);
+        m_RescueId++;
         StartCoroutine(OnPlayAni());
     }
 
@@ -181,13 +183,17 @@ public class Rescue : MonoBehaviour
     {
         float delay = m_DelayBeforeSendingOutLine;
         if (m_first) delay = m_DelayBeforeSendingOutLineWhenHeliFliesIn;
+        int rescueId = m_RescueId;
 
         yield return new WaitForSeconds(delay);
 
-        m_ropeStart = true;
-        m_HelicopterHookOpenRenderer.enabled = true;
-        m_HelicopterHookClosedRenderer.enabled = false;
-        SoundManager.Instance.PlayEvent(SFXLib.FX.HeliHookGrabbingSurvivor, transform, 1.6f);
+        if (rescueId == m_RescueId && m_pickup != null)
+        {
+            m_ropeStart = true;
+            m_HelicopterHookOpenRenderer.enabled = true;
+            m_HelicopterHookClosedRenderer.enabled = false;
+            SoundManager.Instance.PlayEvent(SFXLib.FX.HeliHookGrabbingSurvivor, transform, 1.6f);
+        }
 
         if (m_first)
         {

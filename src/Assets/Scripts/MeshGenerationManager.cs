@@ -737,6 +737,11 @@ public class MeshGenerationManager : MonoBehaviour
 
                 MeshFilter generatedMesh = GetGeneratedMeshFromPolyMesh(pm);
 
+                if (generatedMesh == null)
+                {
+                    continue;
+                }
+
                 MeshColourizer.GenerateVertexColoursForMesh(generatedMesh.sharedMesh, meshConfig);
             }
         }
@@ -754,6 +759,11 @@ public class MeshGenerationManager : MonoBehaviour
             MeshGeneratorConfig meshConfig = GetMeshConfigFromName(pm.m_MeshConfigName);
 
             MeshFilter generatedMesh = GetGeneratedMeshFromPolyMesh(pm);
+
+            if (generatedMesh == null)
+            {
+                continue;
+            }
 
             MeshColourizer.GenerateVertexColoursForMesh(generatedMesh.sharedMesh, meshConfig);
         }
@@ -1072,6 +1082,10 @@ public class MeshGenerationManager : MonoBehaviour
 
         // Loop through verts and deform
         int numVerts = sourceMesh.vertices.Length;
+        if (meshConfig.m_DeformType == DeformationType.AlongOriginalNormals && sourceMesh.normals.Length != numVerts)
+        {
+            sourceMesh.RecalculateNormals();
+        }
         for (int i = 0; i < numVerts; i++)
         {
             Vector3 tempPos;

@@ -41,6 +41,26 @@ public class MissionTests
     }
 
     [Fact]
+    public void APaidChallengeIsStillPaidAfterARestart()
+    {
+        string folder = GameBoot.Start();
+        TutorialManager.Instance.FinishAllStep();
+        MissionConfigItem config = Global.MissionConfig.ChallengeMissions
+            .First(m => m.actionType == ActionType.ShootGrapple && !m.limit_value);
+        Assert.True(P_MissionManager.DebugerSetHeadMission(config.id));
+        UserMissionItem mission = P_MissionManager.GetCurrentChallengeMissions()[0];
+        for (int i = 0; i < (int)mission.targetValue; i++) GlobalEvents.OnActionEvent(ActionType.ShootGrapple, 1f);
+        bool saved = false;
+        GlobalEvents.OnGameDataSaved += data => saved = true;
+        P_MissionManager.Instance.CheckBalance();
+        GameBoot.FramesUntil(() => saved);
+
+        GameBoot.Start(folder);
+        mission = P_MissionManager.GetCurrentChallengeMissions().First(m => m.id == config.id);
+        Assert.Equal(MissionStatus.Balanced, mission.Status);
+    }
+
+    [Fact]
     public void ChallengesArePickedByTheRuleOfTheMostZonesOpened()
     {
         GameBoot.Start();

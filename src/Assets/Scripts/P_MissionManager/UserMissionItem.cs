@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 [Serializable]
@@ -139,7 +140,7 @@ public class UserMissionItem : IDisposable
 
     void OnReachedEndOfLevelScreen()
     {
-        if (m_config.limit_value && Status != MissionStatus.Failed)
+        if (m_config.limit_value && Status == MissionStatus.Running)
         {
             Status = MissionStatus.Completed;
             GlobalEvents.OnMissionStatusChange(this.id, Status);
@@ -244,7 +245,7 @@ public class UserMissionItem : IDisposable
 
         if (m_config.limit_value)
         {
-            if (Status != MissionStatus.Failed && DisplayValue >= targetValue)
+            if (Status == MissionStatus.Running && DisplayValue >= targetValue)
             {
                 isComplete = true;
                 Status = MissionStatus.Failed;
@@ -254,7 +255,7 @@ public class UserMissionItem : IDisposable
         }
         else
         {
-            if (Status != MissionStatus.Completed && DisplayValue >= targetValue)
+            if (Status == MissionStatus.Running && DisplayValue >= targetValue)
             {
                 isComplete = true;
                 Status = MissionStatus.Completed;
@@ -585,13 +586,13 @@ public class UserMissionItem : IDisposable
                     }
                     break;
                 case 3:
-                    if (!float.TryParse(infos[i], out item.currentValue))
+                    if (!float.TryParse(infos[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out item.currentValue))
                     {
                         item.currentValue = 0;
                     }
                     break;
                 case 4:
-                    if (!float.TryParse(infos[i], out item.targetValue) || item.targetValue == 0)
+                    if (!float.TryParse(infos[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out item.targetValue) || item.targetValue == 0)
                     {
                         switch (item.m_difficultyLevel)
                         {
@@ -608,7 +609,7 @@ public class UserMissionItem : IDisposable
                     }
                     break;
                 case 5:
-                    if (!float.TryParse(infos[i], out item.lastValue))
+                    if (!float.TryParse(infos[i], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out item.lastValue))
                     {
                         item.lastValue = 0;
                     }
@@ -629,11 +630,11 @@ public class UserMissionItem : IDisposable
 
         info += (int)m_difficultyLevel + ",";
 
-        info += currentValue + ",";
+        info += currentValue.ToString(CultureInfo.InvariantCulture) + ",";
 
-        info += targetValue + ",";
+        info += targetValue.ToString(CultureInfo.InvariantCulture) + ",";
 
-        info += lastValue;
+        info += lastValue.ToString(CultureInfo.InvariantCulture);
 
         return info;
     }

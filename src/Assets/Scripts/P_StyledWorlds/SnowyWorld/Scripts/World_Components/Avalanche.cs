@@ -166,6 +166,10 @@ public class Avalanche : SceneObject, ITriggerable
 
     private void OnLevelFinished()
     {
-        StopAvalanche(false);
+        if (m_AvalancheActive)
+        {
+            StopCoroutine("CR_RunAvalancheSequence");
+            StopAvalanche(false);
+        }
     }
 }

@@ -136,11 +136,19 @@ public class OptimizeManager : MonoBehaviour
 
     private void OnEnable()
     {
+        if (_instance != this)
+        {
+            return;
+        }
         CheckAndReset();
     }
 
     private void OnDisable()
     {
+        if (_instance != this)
+        {
+            return;
+        }
         SetOptimize(OptimizeKey.DisablePostProcessing, false);
         SetOptimize(OptimizeKey.DisableShadow, false);
         SetOptimize(OptimizeKey.LowResolution, false);

@@ -74,13 +74,23 @@ public class UISceneMenu : MonoBehaviour
 		UIGroupSubMenu menu = GetSubMenu(menuType);
 
 		int index = m_SubMenuStack.FindIndex(open => open.menu == menu);
+		bool keptHidden = false;
 		if (index >= 0)
 		{
+			bool hadHidden = m_SubMenuStack[index].hidPrevious;
 			m_SubMenuStack.RemoveAt(index);
+			if (hadHidden && index < m_SubMenuStack.Count)
+			{
+				m_SubMenuStack[index].hidPrevious = true;
+			}
+			else
+			{
+				keptHidden = hadHidden;
+			}
 		}
 
 		OpenSubMenu current = m_SubMenuStack.Count > 0 ? m_SubMenuStack[m_SubMenuStack.Count - 1] : null;
-		bool hidPrevious = false;
+		bool hidPrevious = keptHidden;
 		if (hideCurrent && current != null && current.menu.m_GroupActive)
 		{
 			m_Switching = true;

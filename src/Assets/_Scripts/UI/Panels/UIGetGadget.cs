@@ -243,6 +243,11 @@ public class UIGetGadget : UIGroupSubMenu
 			Debug.LogError("Chest Gagget Item Is Zero");
 			currentItem = m_Layout[0];
 			m_Layout[0].gameObject.SetActive(true);
+			if (m_param.coinCount > 0)
+			{
+				P_GameManager.instance.m_GameData.m_NumCredits += m_param.coinCount;
+				m_Layout[0].GetChild(0).GetComponent<CanvasGroup>().DOFade(1, 0.3f).SetEase(Ease.OutBack);
+			}
 		}
         else
         {
@@ -433,6 +438,7 @@ public class UIGetGadget : UIGroupSubMenu
 			currentItem = m_Layout[0];
 			m_Layout[0].gameObject.SetActive(true);
 			m_Layout[0].GetChild(0).GetComponent<CanvasGroup>().DOFade(1, 0.3f).SetEase(Ease.OutBack);
+			P_GameManager.instance.m_GameData.m_NumCredits += m_param.coinCount;
 		}
 		else
 		{

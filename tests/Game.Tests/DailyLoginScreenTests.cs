@@ -29,4 +29,15 @@ public class DailyLoginScreenTests
         screen.ButtonCollect();
         Assert.Equal(reward, data.m_NumCredits.ToString());
     }
+
+    [Fact]
+    public void APlayerWhoHasRescuedNobodyYetIsCountedNoBonus()
+    {
+        GameBoot.Start();
+        UIDailyLoginScreen screen = UIRoot.ShowSubMenu<UIDailyLoginScreen>();
+
+        UnderThePointer.Tap(screen.transform.Find("Button_Collect"));
+        GameBoot.FramesUntil(() => screen.m_AdsBanner.activeSelf, 120);
+        Assert.Equal("0", screen.m_CollectCoinText.text);
+    }
 }

@@ -261,7 +261,10 @@ public class UIDailyLoginScreen : UIGroupSubMenu
                 firstDelay = thisZone.GetHelperCollected() * animSpeed;
             }
         }
-        animDelay[0] = firstDelay + 0.4f;
+        if (zones.Count > 0)
+        {
+            animDelay[0] = firstDelay + 0.4f;
+        }
 
         StartCoroutine("OnMoveContent");
         StartCoroutine("AnimtionMove");
@@ -288,7 +291,10 @@ public class UIDailyLoginScreen : UIGroupSubMenu
         Sequence seqInit = DOTween.Sequence();
         seqInit.Append(m_DailyLoginContent.transform.DOLocalMoveY(originY, 0.45f));
 
-        OnRoleShining(true);
+        if (OnRoleShining != null)
+        {
+            OnRoleShining(true);
+        }
 
         if (m_ZoneItems.Count > 1)
         {

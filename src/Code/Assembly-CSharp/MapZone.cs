@@ -285,7 +285,9 @@ public class MapZone : MonoBehaviour
         // Assign Pre-level markers
         foreach (var marker in m_LevelMarkers)
         {
-            marker.SetPreLevelMarker(GetLevelMarkerById(refDict[marker]));
+            string requireLevelId;
+            refDict.TryGetValue(marker, out requireLevelId);
+            marker.SetPreLevelMarker(GetLevelMarkerById(requireLevelId));
         }
     }
 

@@ -125,6 +125,12 @@ public class ScrollRectMover : MonoBehaviour,IBeginDragHandler,IEndDragHandler
 		{
 			StartCoroutine(m_currentScrollerScale);
 		}
+		else
+		{
+			m_currentScrollerScale = null;
+			m_ScrollRect.transform.localScale = targetScale;
+			m_ScrollRect.enabled = m_IsUserDisable == false;
+		}
 	}
 
 	public void CenterOnItem ( Vector3 worldPosition, float duration, AnimationCurve movementTransitionModifierX, AnimationCurve movementTransitionModifierY ) 
@@ -159,6 +165,12 @@ public class ScrollRectMover : MonoBehaviour,IBeginDragHandler,IEndDragHandler
 		if(gameObject.activeInHierarchy)
 		{
 			StartCoroutine( m_currentScrollerMove );
+		}
+		else
+		{
+			m_currentScrollerMove = null;
+			m_ScrollRect.normalizedPosition = newNormalizedPosition;
+			m_ScrollRect.enabled = m_IsUserDisable == false;
 		}
 	}
 	 

@@ -68,6 +68,15 @@ public class UIFollowWorldObject : MonoBehaviour
 			}
 		}
 		
+		if( m_RectTransOfMainCanvas == null )
+		{
+			Awake( );
+			if( m_RectTransOfMainCanvas == null )
+			{
+				return;
+			}
+		}
+
 		var screenPoint = m_currentCamera.WorldToViewportPoint( m_WorldObjToFollow.transform.position + m_Offset );
 		var newPos = m_MyRectTransform.anchoredPosition;
 		

@@ -63,6 +63,7 @@ public class EndlessModeManager : MonoBehaviour
 	public float m_minBestLine = 50f;
 
 	private Dictionary<string, Transform> m_SubLevelCache = new Dictionary<string, Transform>();
+	private HashSet<string> m_SceneCacheInProgress = new HashSet<string>();
 	private List<EndlessSceneNode> m_SubLevelInUse = new List<EndlessSceneNode>();
 	private List<EndlessSceneNode> m_ListScene = new List<EndlessSceneNode>();
 
@@ -433,6 +434,10 @@ public class EndlessModeManager : MonoBehaviour
 					}
 				}
 				m_EndlessLevelDifficultySets [config.m_SetToSpawnFromIndex].m_LevelNames = tempList.ToArray();
+				if (m_EndlessLevelDifficultySets [config.m_SetToSpawnFromIndex].m_CurrentLevelIndex >= tempList.Count)
+				{
+					m_EndlessLevelDifficultySets [config.m_SetToSpawnFromIndex].m_CurrentLevelIndex = 0;
+				}
 			}
 
 			cacheSortList.Add (new List<string> (m_EndlessLevelDifficultySets [config.m_SetToSpawnFromIndex].m_LevelNames));
@@ -505,8 +510,13 @@ public class EndlessModeManager : MonoBehaviour
 	// control pace of endless level loading
 	IEnumerator GetCacheScene(string sceneName, bool instantLoad)
 	{
+		while (m_SceneCacheInProgress.Contains(sceneName))
+		{
+			yield return null;
+		}
 		if (!m_SubLevelCache.ContainsKey(sceneName) || m_SubLevelCache[sceneName] == null)
 		{
+			m_SceneCacheInProgress.Add(sceneName);
 			GameObject cacheGo = new GameObject(sceneName);
 			cacheGo.transform.SetParent(m_TransPoolContainer, false);
 			m_SubLevelCache[sceneName] = cacheGo.transform;
@@ -525,6 +535,7 @@ public class EndlessModeManager : MonoBehaviour
 			if (newScene.IsValid() == false)
 			{
 				Debug.LogError("Scene load failed. Does scene exist? SceneName: " + sceneName);
+				m_SceneCacheInProgress.Remove(sceneName);
 				yield break;
 			}
 
@@ -536,6 +547,7 @@ public class EndlessModeManager : MonoBehaviour
 				if (framesWaitedForLoad > m_MaxNumFramesToWaitForSceneToBeLoaded)
 				{
 					Debug.LogError("Waited: " + m_MaxNumFramesToWaitForSceneToBeLoaded + " frames, yet scene still not loaded. Aborting...");
+					m_SceneCacheInProgress.Remove(sceneName);
 					yield break;
 				}
 			}
@@ -574,6 +586,7 @@ public class EndlessModeManager : MonoBehaviour
 			}
 			
 			SceneManager.UnloadSceneAsync(sceneName);
+			m_SceneCacheInProgress.Remove(sceneName);
 		}
 	}
 

@@ -8,7 +8,7 @@ public class LiveOpsConsts
 	public const string K_AD_MISSION_REFILL_CD = "ad_mission_refill_cd";           // 换一组CD （B②组）
 	public const string K_AD_RESURRECT_SWITCH = "ad_resurrect_switch";             // 开启重生
 	public const string K_AD_RESURRECT_CD = "ad_resurrect_cd";                     // 重生CD
-	public const string K_AD_DOUBLE_COIN_SWITCH = "ad_double_coin_switch ";        // 开启双倍
+	public const string K_AD_DOUBLE_COIN_SWITCH = "ad_double_coin_switch";         // 开启双倍
 	public const string K_AD_DOUBLE_COIN_CD = "ad_double_coin_cd";                 // 双倍CD
 	public const string K_AD_GADGET_PUSH_SWITCH = "ad_gadget_push_switch";         // 开启跳转（GamePlay）
 	public const string K_AD_GADGET_PUSH_CD = "ad_gadget_push_cd";                 // 跳转（GamePlay）CD

@@ -203,6 +203,7 @@ public class GameDataSaveable
 
             GetDictValue<string>(keyValuePair.Value, m_KEY_LevelId, ref newLevelData.m_LevelId, string.Empty, keyDoesntExistLogFormatString);
             GetDictValue<LevelStatus>(keyValuePair.Value, m_KEY_LevelStatus, ref newLevelData.m_Status, LevelStatus.Hidden, keyDoesntExistLogFormatString);
+            GetDictValue<int>(keyValuePair.Value, m_KEY_TimeTookToComplete, ref newLevelData.m_TimeTookToComplete, 0, keyDoesntExistLogFormatString);
             GetDictValue<int>(keyValuePair.Value, m_KEY_PreviousStarRating, ref newLevelData.m_PreviousStarRating, 0, keyDoesntExistLogFormatString);
             GetDictValue<int>(keyValuePair.Value, m_KEY_NumTimesCompletedLevel, ref newLevelData.m_NumTimesCompletedLevel, 0, keyDoesntExistLogFormatString);
             GetDictValue<int>(keyValuePair.Value, m_KEY_NumTimesFailed, ref newLevelData.m_NumTimesFailed, 0, keyDoesntExistLogFormatString);

@@ -91,7 +91,7 @@ public class UIMessageBox : UIGroupSubMenu
 		case MessageType.UseCoin:
 			m_UIGroupUseCoin.SetActive (true);
 			m_TextCoinCount.text = message.count + string.Empty;
-			if(message.coinMessage != string.Empty)
+			if(!string.IsNullOrEmpty(message.coinMessage))
 			{
 				m_TextCoinMsg.text = I2.Loc.ScriptLocalization.Get(message.coinMessage);
 			}

@@ -260,6 +260,10 @@ public class P_MissionManager : MonoBehaviour
 				return;
 			}
 		}
+		if (missionData == null)
+		{
+			return;
+		}
 		missionData.m_ChallengeMission = m_challengePicker.PickupMission(activeChallengeCount);
 		if (m_fullLogging)
 		{

@@ -757,16 +757,16 @@ public static class Util
 			o = falseStrings.Contains(target.ToLower());
 		}
 		else if (defaultVal is int) {
-			var value = 0; int.TryParse(target, out value);
-			o = value;
+			var value = 0;
+			if (int.TryParse(target, out value)) o = value;
 		}
 		else if (defaultVal is float) {
-			var value = 0.0f; float.TryParse(target, out value);
-			o = value;
+			var value = 0.0f;
+			if (float.TryParse(target, out value)) o = value;
 		}
 		else if (defaultVal is DateTime) {
-			var value = DateTime.Now; DateTime.TryParse(target, out value);
-			o = value;
+			var value = DateTime.Now;
+			if (DateTime.TryParse(target, out value)) o = value;
 		}
 		else {
 			o = target;

@@ -25,8 +25,15 @@ public class LeaderboardManager : MonoBehaviour
 			Destroy(this.gameObject);
 		}
         
-		m_LeaderBoardId = m_LeaderBoardIdAndroid;
-		Debug.Log("SOCIAL: Running on android, so initialising google play games platform...");
+		if (Application.platform == RuntimePlatform.IPhonePlayer)
+		{
+			m_LeaderBoardId = m_LeaderBoardIdIOS;
+		}
+		else
+		{
+			m_LeaderBoardId = m_LeaderBoardIdAndroid;
+			Debug.Log("SOCIAL: Running on android, so initialising google play games platform...");
+		}
 	}
 
 

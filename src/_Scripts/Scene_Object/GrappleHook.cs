@@ -148,7 +148,7 @@ public class GrappleHook : SceneObject {
 		oldParent.transform.SetParent(m_OriginalParent);
 		oldParent.transform.localPosition = new Vector3(0, 0, 0);
 		oldParent.transform.localScale = new Vector3(1, 1, 1);
-		oldParent.transform.localRotation = new Quaternion(0, 0, 0, 0);
+		oldParent.transform.localRotation = Quaternion.identity;
 
 		transform.SetParent(oldParent);
 		transform.localScale = m_OriginalScale;
@@ -160,7 +160,7 @@ public class GrappleHook : SceneObject {
 		transform.SetParent(null);
 		oldParent.transform.localPosition = new Vector3(0, 0, 0);
 		oldParent.transform.localScale = new Vector3(1, 1, 1);
-		oldParent.transform.localRotation = new Quaternion(0, 0, 0, 0);
+		oldParent.transform.localRotation = Quaternion.identity;
 
 		oldParent.transform.SetParent(newParent);
 

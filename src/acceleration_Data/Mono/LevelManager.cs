@@ -801,7 +801,8 @@ public class LevelManager : MonoBehaviour
 
     private void AnalyticsEvent_PlayerKilled(CauseOfDeath causeOfDeath, float maxDistClimbed)
     {
-        P_AnalyticsManager.TDLevelFailed(m_LevelConfig.code, causeOfDeath.ToString());
+        if (m_LevelConfig != null)
+            P_AnalyticsManager.TDLevelFailed(m_LevelConfig.code, causeOfDeath.ToString());
 
 		if(m_GameMode == GameMode.Endless)
 		{
@@ -872,7 +873,8 @@ public class LevelManager : MonoBehaviour
 			m_GameState = GameState.LevelEndSequence;
 		}
 
-        P_AnalyticsManager.TDLevelCompleted(m_LevelConfig.code);
+        if (m_LevelConfig != null)
+            P_AnalyticsManager.TDLevelCompleted(m_LevelConfig.code);
         m_GameTimer.Pause();
 
     }

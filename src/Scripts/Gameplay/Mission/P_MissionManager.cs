@@ -203,7 +203,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static MissionData GetMissionData()
 	{
-		if ((UnityEngine.Object)P_GameManager.instance == (UnityEngine.Object)null)
+		if (P_GameManager.instance == null)
 		{
 			return null;
 		}
@@ -242,7 +242,7 @@ public class P_MissionManager : MonoBehaviour
 		InitMissionConfigs();
 		m_challengePicker = ChallengeMissionPicker.Instance;
 		int activeChallengeCount = Global.MissionConfig.activeChallengeCount;
-		m_TutorialUnlock = ((UnityEngine.Object)TutorialManager.Instance != (UnityEngine.Object)null && TutorialManager.Instance.IsMountainMissionUnlock());
+		m_TutorialUnlock = (TutorialManager.Instance != null && TutorialManager.Instance.IsMountainMissionUnlock());
 		if (!m_TutorialUnlock)
 		{
 			return;
@@ -630,7 +630,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventTouchDynamicObject(DynamicObject target)
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnTouchDynamicObject(target);
 		}
@@ -638,7 +638,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventCaughtByMountainCat()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.CaughtByMountaincat();
 		}
@@ -646,7 +646,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventEscapedFromMountainCat()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.EscapedFromMountaincat();
 		}
@@ -654,7 +654,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventKickedByGoat()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnKickedByGoat();
 		}
@@ -662,7 +662,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventGoatBeenKicked()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnGoatBeenKicked();
 		}
@@ -670,7 +670,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventEnterLava(LavaPatch lavaPatch)
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnPlayerEnterLava(lavaPatch);
 		}
@@ -678,7 +678,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventLeaveLave(LavaPatch lavaPatch)
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnPlayerExitLava(lavaPatch);
 		}
@@ -686,7 +686,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventEnterWaterfall(Waterfall waterfall)
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnTouchWaterfall(waterfall);
 		}
@@ -694,7 +694,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventAdResurrect()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnResurrectByAD();
 		}
@@ -702,7 +702,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventDisasterBegin()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnLevelDisasterStart();
 		}
@@ -710,7 +710,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventDisasterEnd()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnLevelDisasterEnd();
 		}
@@ -718,7 +718,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventPlayerKilled(CauseOfDeath cause)
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnPlayerKilledWithCause(cause);
 		}
@@ -726,7 +726,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventPlayerBeingBiteByOtherAnimal()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.PlayerBitedByAnotherAnimal();
 		}
@@ -734,7 +734,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventMountainCatLeapAndMiss()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnMountainCatMiss();
 		}
@@ -742,7 +742,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventExplosiveHitPalyer()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnExplosiveHit();
 		}
@@ -750,7 +750,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static void OnEventGoatKilledByCrush()
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			Instance.OnGoatKillByRock();
 		}
@@ -758,7 +758,7 @@ public class P_MissionManager : MonoBehaviour
 
 	private void OnTouchDynamicObject(DynamicObject target)
 	{
-		if (!((UnityEngine.Object)target == (UnityEngine.Object)null) && !m_TouchedDynamicObject.Contains(target))
+		if (!(target == null) && !m_TouchedDynamicObject.Contains(target))
 		{
 			m_TouchedDynamicObject.Add(target);
 			if (target is CollapsingPanel)
@@ -779,11 +779,11 @@ public class P_MissionManager : MonoBehaviour
 			{
 				Collapser collapser = (Collapser)target;
 				PolyMesh polyMesh = collapser.GetComponent<PolyMesh>();
-				if ((UnityEngine.Object)polyMesh == (UnityEngine.Object)null && (UnityEngine.Object)collapser.transform.parent != (UnityEngine.Object)null)
+				if (polyMesh == null && collapser.transform.parent != null)
 				{
 					polyMesh = collapser.transform.parent.GetComponent<PolyMesh>();
 				}
-				if ((UnityEngine.Object)polyMesh != (UnityEngine.Object)null)
+				if (polyMesh != null)
 				{
 					switch (polyMesh.m_MeshConfigName)
 					{
@@ -802,15 +802,15 @@ public class P_MissionManager : MonoBehaviour
 			}
 			else if (target is Animal)
 			{
-				if ((UnityEngine.Object)target.GetComponent<Goat>() != (UnityEngine.Object)null)
+				if (target.GetComponent<Goat>() != null)
 				{
 					OnPlayerDoAction(ActionType.GrabGoat, target.gameObject);
-					if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null)
+					if (m_playerWatcher != null)
 					{
 						m_playerWatcher.StartHookWithGoat();
 					}
 				}
-				else if ((UnityEngine.Object)target.GetComponent<MountainCat>() != (UnityEngine.Object)null)
+				else if (target.GetComponent<MountainCat>() != null)
 				{
 					OnPlayerDoAction(ActionType.GrabMountaincat, target.gameObject);
 				}
@@ -832,7 +832,7 @@ public class P_MissionManager : MonoBehaviour
 			}
 			if (type != 0)
 			{
-				if ((UnityEngine.Object)target != (UnityEngine.Object)null && (UnityEngine.Object)m_missionHud != (UnityEngine.Object)null)
+				if (target != null && m_missionHud != null)
 				{
 					m_missionHud.PushActionObject(type, target);
 				}
@@ -843,7 +843,7 @@ public class P_MissionManager : MonoBehaviour
 
 	private void OnEventPickupCollected(InGamePickup pickup)
 	{
-		if ((UnityEngine.Object)pickup != (UnityEngine.Object)null)
+		if (pickup != null)
 		{
 			if (pickup.vo.IsMember)
 			{
@@ -865,7 +865,7 @@ public class P_MissionManager : MonoBehaviour
 				{
 					OnPlayerDoAction(ActionType.EndlessCollectItem);
 				}
-				if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null && m_playerWatcher.IsFalling)
+				if (m_playerWatcher != null && m_playerWatcher.IsFalling)
 				{
 					OnPlayerDoAction(ActionType.FallingTouchItem);
 				}
@@ -888,7 +888,7 @@ public class P_MissionManager : MonoBehaviour
 		m_missionHud = MissionHud.Setup();
 		m_retryGameCount++;
 		m_isPlayerDead = false;
-		if ((UnityEngine.Object)m_playerWatcher == (UnityEngine.Object)null)
+		if (m_playerWatcher == null)
 		{
 			CreatePlayerWatcher();
 		}
@@ -1063,7 +1063,7 @@ public class P_MissionManager : MonoBehaviour
 
 	private void OnCheckEndlessHeight()
 	{
-		if ((UnityEngine.Object)EndlessModeManager.instance != (UnityEngine.Object)null)
+		if (EndlessModeManager.instance != null)
 		{
 			m_currentHeight = EndlessModeManager.instance.m_CurrentHeight;
 			P_AchievementManager.instance.OnHeightChangedUnLockAchievement(m_currentHeight);
@@ -1096,7 +1096,7 @@ public class P_MissionManager : MonoBehaviour
 		{
 			Debug.Log("<color=red> -------------- OnPlayerKilled -------------- </color>");
 		}
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null && m_playerWatcher.IsFalling)
+		if (m_playerWatcher != null && m_playerWatcher.IsFalling)
 		{
 			StopPlayerWatcherFalling();
 		}
@@ -1109,7 +1109,7 @@ public class P_MissionManager : MonoBehaviour
 		{
 			Debug.LogFormat("<color=red>==== OnPlayerGetCollision: {0} ====</color>", impactValue);
 		}
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null && m_playerWatcher.IsFalling)
+		if (m_playerWatcher != null && m_playerWatcher.IsFalling)
 		{
 			OnPlayerDoAction(ActionType.FallingCollision);
 		}
@@ -1138,7 +1138,7 @@ public class P_MissionManager : MonoBehaviour
 	private void OnKickedByGoat()
 	{
 		OnPlayerDoAction(ActionType.KickedByGoat);
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null)
+		if (m_playerWatcher != null)
 		{
 			if (m_playerWatcher.IsDizzy)
 			{
@@ -1181,7 +1181,7 @@ public class P_MissionManager : MonoBehaviour
 			Debug.LogFormat("<color=white>--------------> Firing Grapple.......</color>");
 		}
 		OnPlayerDoAction(ActionType.ShootGrapple);
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null)
+		if (m_playerWatcher != null)
 		{
 			m_playerWatcher.IsHitByExplosion = false;
 		}
@@ -1193,7 +1193,7 @@ public class P_MissionManager : MonoBehaviour
 		{
 			Debug.LogFormat("<color=yellow>--------------> Grapple returned to player.......</color>");
 		}
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null)
+		if (m_playerWatcher != null)
 		{
 			StartPlayerWatcherFalling();
 		}
@@ -1205,7 +1205,7 @@ public class P_MissionManager : MonoBehaviour
 		{
 			Debug.LogFormat("<color=red>--------------> Grapple touch target.......</color>");
 		}
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null)
+		if (m_playerWatcher != null)
 		{
 			StopPlayerWatcherFalling();
 		}
@@ -1214,10 +1214,10 @@ public class P_MissionManager : MonoBehaviour
 	private void CreatePlayerWatcher()
 	{
 		PlayerController playerController = (PlayerController)UnityEngine.Object.FindObjectOfType(typeof(PlayerController));
-		if ((UnityEngine.Object)playerController != (UnityEngine.Object)null)
+		if (playerController != null)
 		{
 			m_playerWatcher = playerController.gameObject.GetComponent<MissionPlayerWatcher>();
-			if ((UnityEngine.Object)m_playerWatcher == (UnityEngine.Object)null)
+			if (m_playerWatcher == null)
 			{
 				m_playerWatcher = playerController.gameObject.AddComponent<MissionPlayerWatcher>();
 			}
@@ -1228,20 +1228,20 @@ public class P_MissionManager : MonoBehaviour
 	{
 		if (!m_isPlayerDead)
 		{
-			if ((UnityEngine.Object)m_playerWatcher == (UnityEngine.Object)null)
+			if (m_playerWatcher == null)
 			{
 				PlayerController playerController = (PlayerController)UnityEngine.Object.FindObjectOfType(typeof(PlayerController));
-				if ((UnityEngine.Object)playerController != (UnityEngine.Object)null)
+				if (playerController != null)
 				{
 					Debug.LogFormat(">>>>> Player Watcher setup successful");
 					m_playerWatcher = playerController.gameObject.GetComponent<MissionPlayerWatcher>();
-					if ((UnityEngine.Object)m_playerWatcher == (UnityEngine.Object)null)
+					if (m_playerWatcher == null)
 					{
 						m_playerWatcher = playerController.gameObject.AddComponent<MissionPlayerWatcher>();
 					}
 				}
 			}
-			if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null)
+			if (m_playerWatcher != null)
 			{
 				m_playerWatcher.GrappleReturned();
 				m_playerWatcher.StartFalling();
@@ -1251,7 +1251,7 @@ public class P_MissionManager : MonoBehaviour
 
 	private void StopPlayerWatcherFalling()
 	{
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null)
+		if (m_playerWatcher != null)
 		{
 			m_playerWatcher.StopFalling();
 		}
@@ -1263,7 +1263,7 @@ public class P_MissionManager : MonoBehaviour
 		{
 			Debug.LogFormat("<color=orange>-------------------  OnExplosiveHitPalyer  ---------------------</color>");
 		}
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null && m_playerWatcher.IsFalling)
+		if (m_playerWatcher != null && m_playerWatcher.IsFalling)
 		{
 			m_playerWatcher.IsHitByExplosion = true;
 		}
@@ -1280,7 +1280,7 @@ public class P_MissionManager : MonoBehaviour
 
 	private void OnPlayerEnterLava(LavaPatch lavaPatch)
 	{
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null)
+		if (m_playerWatcher != null)
 		{
 			m_playerWatcher.EnterLava();
 		}
@@ -1288,7 +1288,7 @@ public class P_MissionManager : MonoBehaviour
 
 	private void OnPlayerExitLava(LavaPatch lavaPatch)
 	{
-		if ((UnityEngine.Object)m_playerWatcher != (UnityEngine.Object)null)
+		if (m_playerWatcher != null)
 		{
 			m_playerWatcher.ExitLava();
 			if (m_playerWatcher.IsFalling && !m_listLavaPatch.Contains(lavaPatch))
@@ -1304,7 +1304,7 @@ public class P_MissionManager : MonoBehaviour
 		if (!m_listWaterFall.Contains(waterfall))
 		{
 			OnPlayerDoAction(ActionType.TouchWaterfall);
-			if ((bool)(UnityEngine.Object)m_playerWatcher && m_playerWatcher.IsFalling)
+			if (m_playerWatcher != null && m_playerWatcher.IsFalling)
 			{
 				OnPlayerDoAction(ActionType.FallingTouchWaterfall);
 			}
@@ -1325,7 +1325,7 @@ public class P_MissionManager : MonoBehaviour
 
 	private void OnTutorialStepUpdate(int step)
 	{
-		if (!m_TutorialUnlock && ((UnityEngine.Object)TutorialManager.Instance == (UnityEngine.Object)null || TutorialManager.Instance.IsMountainMissionUnlock()))
+		if (!m_TutorialUnlock && (TutorialManager.Instance == null || TutorialManager.Instance.IsMountainMissionUnlock()))
 		{
 			m_TutorialUnlock = true;
 			MissionData missionData = GetMissionData();
@@ -1338,7 +1338,7 @@ public class P_MissionManager : MonoBehaviour
 
 	public static bool DebugerSetHeadMission(string id)
 	{
-		if ((UnityEngine.Object)Instance != (UnityEngine.Object)null)
+		if (Instance != null)
 		{
 			MissionConfigItem missionConfigItem = Global.MissionConfig.FindItemById(id);
 			if (missionConfigItem == null)

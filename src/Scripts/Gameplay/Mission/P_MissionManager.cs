@@ -103,18 +103,18 @@ public class P_MissionManager : MonoBehaviour
 		{
 			if (P_GameManager.instance.m_GameData != null)
 			{
-				int num = 0;
+				int count = 0;
 				foreach (ZoneData value in P_GameManager.instance.m_GameData.m_Zones.Values)
 				{
 					switch (value.m_Status)
 					{
 					case ZoneStatus.Playable:
 					case ZoneStatus.Completed:
-						num++;
+						count++;
 						break;
 					}
 				}
-				return num;
+				return count;
 			}
 			return 0;
 		}
@@ -297,16 +297,16 @@ public class P_MissionManager : MonoBehaviour
 			{
 				if (storyMission.matchZoneId == zoneId)
 				{
-					bool flag = false;
+					bool alreadyListed = false;
 					foreach (UserMissionItem item2 in list)
 					{
 						if (item2.id == storyMission.id)
 						{
-							flag = true;
+							alreadyListed = true;
 							break;
 						}
 					}
-					if (!flag)
+					if (!alreadyListed)
 					{
 						UserMissionItem userMissionItem = new UserMissionItem(storyMission);
 						userMissionItem.DifficultyLevel = MissionDifficultyLevel.Easy;
@@ -322,13 +322,13 @@ public class P_MissionManager : MonoBehaviour
 	public static List<UserMissionItem> GetUncompleteStoryMission(string zoneId)
 	{
 		List<UserMissionItem> list = GetStoryMission(zoneId);
-		for (int num = list.Count - 1; num >= 0; num--)
+		for (int i = list.Count - 1; i >= 0; i--)
 		{
-			switch (list[num].Status)
+			switch (list[i].Status)
 			{
 			case MissionStatus.Completed:
 			case MissionStatus.Balanced:
-				list.Remove(list[num]);
+				list.Remove(list[i]);
 				break;
 			}
 		}
@@ -579,8 +579,8 @@ public class P_MissionManager : MonoBehaviour
 	private bool OnAdsReplaceMission(UserMissionItem curItem)
 	{
 		MissionData missionData = GetMissionData();
-		int num = missionData.m_ChallengeMission.IndexOf(curItem);
-		if (num < 0)
+		int index = missionData.m_ChallengeMission.IndexOf(curItem);
+		if (index < 0)
 		{
 			Debug.LogWarning("Could find mission " + curItem.id + ", replace failed");
 			return false;
@@ -588,7 +588,7 @@ public class P_MissionManager : MonoBehaviour
 		missionData.m_LastCompleteActionTypes.Add(curItem.ActionType);
 		curItem.Dispose();
 		missionData.m_ChallengeMission.Remove(curItem);
-		if (FillOneMissionItem(num))
+		if (FillOneMissionItem(index))
 		{
 			P_TimerManager.StartTimer(TimerType.MissionReplace, OnTimerComplete);
 			return true;
@@ -914,17 +914,17 @@ public class P_MissionManager : MonoBehaviour
 		{
 			m_isCheckingClimbHeight = true;
 		}
-		int num = 0;
-		foreach (UserGadget allUserGadget in P_GadgetManager.GetAllUserGadgets())
+		int equippedCount = 0;
+		foreach (UserGadget gadget in P_GadgetManager.GetAllUserGadgets())
 		{
-			if (allUserGadget.Equiped)
+			if (gadget.Equiped)
 			{
-				num++;
+				equippedCount++;
 			}
 		}
-		if (num > 0)
+		if (equippedCount > 0)
 		{
-			GlobalEvents.OnActionEvent(ActionType.UseGadget, num);
+			GlobalEvents.OnActionEvent(ActionType.UseGadget, equippedCount);
 		}
 	}
 

@@ -77,9 +77,9 @@ public class UIGadgetListViewItem : MonoBehaviour
         m_textName.text = m_data.Name;
         m_textCount.text = m_data.Count.ToString();
         m_iconImage.sprite = m_data.Icon;
-        bool flag = !m_data.IsSelected;
-        m_selectOutline.enabled = !flag;
-        m_selectButton.interactable = flag;
+        bool selectable = !m_data.IsSelected;
+        m_selectOutline.enabled = !selectable;
+        m_selectButton.interactable = selectable;
         m_addButton.gameObject.SetActive(m_data.IsEmpty);
     }
 

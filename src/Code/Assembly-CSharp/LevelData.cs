@@ -108,7 +108,7 @@ public class LevelData
     public void InitialisePickupArray()
     {
         m_collectedList = new List<bool>();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < P_EconomyManager.NumPickupsInEachLevelTotal; i++)
         {
             m_collectedList.Add(false);
         }

@@ -211,11 +211,11 @@ public class GameDataSaveable
             GetDictValue<string>(keyValuePair.Value, m_KEY_PickupsCollected, ref newLevelData.m_PickupsCollected, string.Empty, keyDoesntExistLogFormatString);
 
             newLevelData.WriteCollectedList(string.Empty);
-            if (newLevelData.PickupsCount != 3)
+            if (newLevelData.PickupsCount != P_EconomyManager.NumPickupsInEachLevelTotal)
             {
                 Debug.LogWarning("Source pickup array from GameDataSaveable is of length: " + newLevelData.PickupsCount +
                     " which is differnet to economy manager definition of: " +
-                    3 + ", ignoring and settind defaults.");
+                    P_EconomyManager.NumPickupsInEachLevelTotal + ", ignoring and settind defaults.");
                 newLevelData.InitialisePickupArray();
             }
 

@@ -49,18 +49,12 @@ public class PickupAssetManager : MonoBehaviour
         if (P_GameManager.instance.m_GameData == null)
         {
             Debug.LogFormat("<color=red>===> Can't find GameData !!!</color>");
+            P_GameManager.OnGameDataInitialised += OnGameDataReady;
         }
         else
         {
             m_levelData = P_GameManager.instance.m_GameData.GetLevelData(m_curLevelId);
-        }
-        if (P_GameManager.instance.m_GameData != null)
-        {
             InitAllAssets();
-        }
-        else
-        {
-            P_GameManager.OnGameDataInitialised += OnGameDataReady;
         }
         LevelManager.OnResurrectSequenceStarting += HandleEventResurrectSequenceStarting;
         GlobalEvents.OnPlayerStartingLevel += HandleEventPlayerStartingLevel;

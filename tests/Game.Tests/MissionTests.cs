@@ -50,10 +50,8 @@ public class MissionTests
         Assert.True(P_MissionManager.DebugerSetHeadMission(config.id));
         UserMissionItem mission = P_MissionManager.GetCurrentChallengeMissions()[0];
         for (int i = 0; i < (int)mission.targetValue; i++) GlobalEvents.OnActionEvent(ActionType.ShootGrapple, 1f);
-        bool saved = false;
-        GlobalEvents.OnGameDataSaved += data => saved = true;
         P_MissionManager.Instance.CheckBalance();
-        GameBoot.FramesUntil(() => saved);
+        SaveAndSettingsTests.SaveAndWait();
 
         GameBoot.Start(folder);
         mission = P_MissionManager.GetCurrentChallengeMissions().First(m => m.id == config.id);

@@ -5,7 +5,7 @@ using Xunit;
 
 public class SaveAndSettingsTests
 {
-    static void SaveAndWait()
+    internal static void SaveAndWait()
     {
         bool saved = false;
         GlobalEvents.OnGameDataSaved += data => saved = true;

@@ -7,7 +7,7 @@ using Xunit;
 public class CameraAndSoundTests
 {
     // The FMOD events SoundManager keeps that are playing now, by path.
-    static List<string> PlayingEvents()
+    internal static List<string> PlayingEvents()
     {
         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         var paths = new List<string>();

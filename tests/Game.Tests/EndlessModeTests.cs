@@ -104,5 +104,7 @@ public class EndlessModeTests
         LevelData data = P_GameManager.GetLevelData("100106");
         GameBoot.FramesUntil(() => data.m_BestClimbMeters > 0, 300);
         Assert.Equal(130, data.m_BestClimbMeters);
+        // and the level-failed sound is heard
+        Assert.Contains(SFXLib.FX.LevelFailed, CameraAndSoundTests.PlayingEvents());
     }
 }

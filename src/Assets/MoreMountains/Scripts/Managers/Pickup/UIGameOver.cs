@@ -280,6 +280,7 @@ public class UIGameOver : UIGroupSubMenu
 		LevelData curLevelData = GetLevelData();
 		if (LevelManager.instance.m_GameMode == GameMode.Endless)
 		{
+			SoundManager.Instance.StopEvent(m_failSound, true);
 			m_failSound = SoundManager.Instance.PlayEvent(SFXLib.FX.LevelFailed, transform);
 			AnalyticsEvent_FailedLevel();
 			if (m_currentLevelData.m_NumTimesFailed <= 1)
@@ -319,7 +320,6 @@ public class UIGameOver : UIGroupSubMenu
 
 		if (m_levelend != null)
 		{
-			SoundManager.Instance.StopEvent(m_failSound, true);
 			m_levelend.Init();
 			m_levelend.m_uiGameOver = this;
 			m_levelend.onGetRewards = OnGetRewards;

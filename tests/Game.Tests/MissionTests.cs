@@ -51,11 +51,15 @@ public class MissionTests
         UserMissionItem mission = P_MissionManager.GetCurrentChallengeMissions()[0];
         for (int i = 0; i < (int)mission.targetValue; i++) GlobalEvents.OnActionEvent(ActionType.ShootGrapple, 1f);
         P_MissionManager.Instance.CheckBalance();
+        // a saved challenge whose config has gone (an update took it out) is dropped, and its place refilled
+        P_MissionManager.GetCurrentChallengeMissions()[1].id = "gone";
         SaveAndSettingsTests.SaveAndWait();
 
         GameBoot.Start(folder);
         mission = P_MissionManager.GetCurrentChallengeMissions().First(m => m.id == config.id);
         Assert.Equal(MissionStatus.Balanced, mission.Status);
+        Assert.DoesNotContain(P_MissionManager.GetCurrentChallengeMissions(), m => m.id == "gone");
+        Assert.Equal(Global.MissionConfig.activeChallengeCount, P_MissionManager.GetCurrentChallengeMissions().Count);
     }
 
     [Fact]

@@ -69,7 +69,8 @@ public class MissionData
             {
                 continue;
             }
-            list.Add(UserMissionItem.FromString(itemStrs[i]));
+            var item = UserMissionItem.FromString(itemStrs[i]);
+            if (item != null) list.Add(item);
         }
         return list;
     }

@@ -65,6 +65,7 @@ public class UserMissionItem : IDisposable
         if (cfg == null)
         {
             Debug.LogFormat("<color=red>==========  Mission Config Item is NULL !!! ==========</color>");
+            return;
         }
 
         m_config = cfg;
@@ -570,6 +571,7 @@ public class UserMissionItem : IDisposable
                 case 0: //update id
                     item.id = infos[i];
                     item.Init(Global.MissionConfig.FindItemById(item.id));
+                    if (item.Config == null) return null;
                     break;
                 case 1:
                     item.Status = infos[i].Equals("1") ? MissionStatus.Balanced : MissionStatus.Running;

@@ -55,6 +55,12 @@ public class UIMissionToast : MonoBehaviour
             m_infoBuffer = new List<MissioinInfoData>();
         }
 
+        var item = P_MissionManager.GetCurrentChallengeMissions()?.Find(m => m.id == missionId) ?? P_MissionManager.GetAllStoryMissions()?.Find(m => m.id == missionId);
+        if (item != null)
+        {
+            m_infoBuffer.Add(MissioinInfoData.GetInfoData(item));
+        }
+
         if (!m_isOnInfoDisplay)
         {
             StartDisplayInfo();
@@ -118,7 +124,7 @@ public class UIMissionToast : MonoBehaviour
                 m_grouop.SetActiveStateWithDefaultFade(true);
             }
 
-            yield return new WaitForSeconds(m_displayDration);
+            yield return new WaitForSeconds(t);
 
             if (m_grouop != null)
             {
